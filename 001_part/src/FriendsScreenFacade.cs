@@ -1,0 +1,72 @@
+using UnityEngine;
+using TorroNor;
+
+public class FriendsScreenFacade : ScreenFacade
+{
+	public FriendsScreenFacade ()
+	{
+	}
+
+	public override void init()    		
+	{
+		base.init();
+	}
+	
+	// event received from the owner / parent container
+	public override void receiveEvent( TreeItem eventTreeItem ) 
+	{		
+		string eventType 			= eventTreeItem.getItem("event").Value.String;
+		
+		switch(eventType)
+		{
+			// Screens hide the rest unless their config item sets hideAll to false; a missing
+			// hideAll item counts as true.
+			case "changeScreen":
+				
+				string nextScreen = eventTreeItem.getItem("screen").Value.String;
+
+				TreeItem nCScreenData = this.getItem(nextScreen);
+
+				if(nCScreenData != null)
+				{
+					if(nCScreenData.getItem("hideAll") == null || nCScreenData.getItem("hideAll").Value.Bool)
+					{
+						hideAll();
+					}
+				}
+				
+				showScreen(nextScreen);
+				
+				break;
+			
+			// Forwarded to every child; each item must be a ScreenSuperclass or the cast yields
+			// null and the call throws.
+			case "startUpMode" :
+				
+				foreach(TreeItem item in this.items)
+			    {
+					ScreenSuperclass screen = item as ScreenSuperclass;
+					screen.receiveEvent(eventTreeItem);
+			    }
+							    
+				break;
+
+			case "reset" :
+
+				foreach(TreeItem item in this.items)
+			    {					
+					ScreenSuperclass screen = item as ScreenSuperclass;
+					screen.receiveEvent(eventTreeItem);
+			    }			
+				break;
+
+			case "initLocalisation":
+				
+				initLocalistation("localisation.");
+				
+				break;
+		}
+		
+		base.receiveEvent(eventTreeItem);
+	}
+}

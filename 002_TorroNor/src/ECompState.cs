@@ -1,0 +1,11 @@
+namespace TorroNor
+{
+/// <summary>
+/// Movement state of a ComponentGroup; only MOVING makes update() advance the slide.
+/// </summary>
+public enum ECompState
+{
+	MOVING,
+	STATIC
+}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using System.Security.Cryptography;
+
+
+namespace TorroNor
+{
+	public class EncryptionFacade :TreeItem
+	{
+	}
+
+}
