@@ -19,8 +19,8 @@ public class FriendsWebServiceFacade : WebServiceFacade
 		onSuccessLoad = onSignin;
 		onFailLoad = onSignInFail;
 		
-		// checkLogIn is empty, so neither handler is called from here and loading completes only
-		// through other calls.
+		// The service's answer comes back later through signedIn or notSignedIn; either one
+		// completes loading.
 		LegoAPI.checkLogIn(signedIn, notSignedIn);
 	}
 	

@@ -1,11 +1,14 @@
 using System;
+using System.Collections;
+using System.Text;
 using TorroNor;
 using UnityEngine;
 using System.Xml;
 
 /// <summary>
-/// Singleton holding sign-in, save, load and currency calls; every call here is an empty body that
-/// never invokes its callbacks.
+/// Singleton holding sign-in, save, load and currency calls. Each call sends one request to the
+/// account service at the configured URL, then sets its field and calls the success callback, or
+/// the fail callback on an error.
 /// </summary>
 public class LegoAPI : TreeItem
 {
@@ -52,6 +55,8 @@ public class LegoAPI : TreeItem
     public int currentBalance = 0;
     private int currentWithdraw = 0;
     private int currentDeposit = 0;
+
+    private string serviceUrl = null;
 
     public LegoAPI()
     {
@@ -100,6 +105,61 @@ public class LegoAPI : TreeItem
     }
 
     /// <summary>
+    /// Reads the service URL and the save keys from this item's children on the first call: the
+    /// sign-in check at boot comes before the facades' init.
+    /// </summary>
+    private void readSettings()
+    {
+        if (serviceUrl != null) return;
+
+        serviceUrl = setValueIfAttributeExists(this, "http://127.0.0.1:8085/", "serviceUrl");
+        commonGameSettings = new LUFSettings(getItem("commonGame"), setValueIfAttributeExists(this, "friendsCommon", "commonGame.key"));
+        dressUpGameSettings = new LUFSettings(getItem("dressUpGame"), setValueIfAttributeExists(this, "friendsDressUp", "dressUpGame.key"));
+        avatarImageSettings = new LUFSettings(getItem("avatarImage"), setValueIfAttributeExists(this, "friendsAvatarImage", "avatarImage.key"));
+    }
+
+    /// <summary>
+    /// Sends one request (a POST when postData is given) from a coroutine on the kick start;
+    /// onAnswer gets the response text, onFail runs on an error unless it is null.
+    /// </summary>
+    private void send(string path, byte[] postData, Action<string> onAnswer, ReturnFunction onFail)
+    {
+        readSettings();
+        FacadeManager.kickStart.StartCoroutine(waitForAnswer(serviceUrl + path, postData, onAnswer, onFail));
+    }
+
+    private IEnumerator waitForAnswer(string url, byte[] postData, Action<string> onAnswer, ReturnFunction onFail)
+    {
+        WWW www = postData == null ? new WWW(url) : new WWW(url, postData);
+        yield return www;
+
+        if (www.error == null) onAnswer(www.text);
+        else if (onFail != null) onFail();
+    }
+
+    private static void call(ReturnFunction function)
+    {
+        if (function != null) function();
+    }
+
+    private void save(LUFSettings settings, XmlDocument xmlSaveData, ReturnFunction onSaveSuccess, ReturnFunction onSaveFail)
+    {
+        send("save?key=" + settings.key, Encoding.UTF8.GetBytes(xmlSaveData.OuterXml), delegate(string text) { call(onSaveSuccess); }, onSaveFail);
+    }
+
+    /// <summary>
+    /// Takes the new balance from the answer into currentBalance, then calls onSuccess.
+    /// </summary>
+    private Action<string> balanceAnswer(ReturnFunction onSuccess)
+    {
+        return delegate(string text)
+        {
+            currentBalance = int.Parse(text);
+            call(onSuccess);
+        };
+    }
+
+    /// <summary>
     /// Checks if the user is logged in
     /// </summary>
     public void checkLogIn(ReturnFunction onLoggedInSuccess, ReturnFunction onLoggedInFail)
@@ -118,7 +178,12 @@ public class LegoAPI : TreeItem
     /// A <see cref="ReturnFunction"/>
     /// </param>
     public void checkLogIn(ReturnFunction onLoggedInSuccess, ReturnFunction onLoggedInFail, int logInResponse)
-     {
+    {
+        send("checkLogIn", null, delegate(string text)
+        {
+            isSignedIn = text == "true" ? ESignedIn.SIGNED_IN : ESignedIn.NOT_SIGNED_IN;
+            call(IsSignedIn ? onLoggedInSuccess : onLoggedInFail);
+        }, onLoggedInFail);
     }
 
     /// <summary>
@@ -135,17 +200,23 @@ public class LegoAPI : TreeItem
     /// </param>
     public void SaveCommonGame(XmlDocument xmlSaveData, ReturnFunction onSaveSuccess, ReturnFunction onSaveFail)
     {
+        readSettings();
+        save(commonGameSettings, xmlSaveData, onSaveSuccess, onSaveFail);
     }
 
     /// <summary>
-    /// Empty body: neither callback ever runs.
+    /// Saves the dress-up game data (the owned items) under its own key.
     /// </summary>
     public void SaveDressUpGame(XmlDocument xmlSaveData, ReturnFunction onSaveSuccess, ReturnFunction onSaveFail)
     {
+        readSettings();
+        save(dressUpGameSettings, xmlSaveData, onSaveSuccess, onSaveFail);
     }
 
     public void SaveAvatarImage(XmlDocument xmlSaveData, ReturnFunction onSaveSuccess, ReturnFunction onSaveFail)
     {
+        readSettings();
+        save(avatarImageSettings, xmlSaveData, onSaveSuccess, onSaveFail);
     }
     
     /// <summary>
@@ -162,6 +233,13 @@ public class LegoAPI : TreeItem
     /// </param>
     public void LoadGame(bool isCommonLoad, ReturnFunction onLoadSuccess, ReturnFunction onLoadFail)
     {
+        readSettings();
+        send("load?key=" + (isCommonLoad ? commonGameSettings : dressUpGameSettings).key, null, delegate(string text)
+        {
+            if (isCommonLoad) xmlStringLoaded = text;
+            else xmlStringGameLoaded = text;
+            call(onLoadSuccess);
+        }, onLoadFail);
     }
 
     /// <summary>
@@ -171,6 +249,11 @@ public class LegoAPI : TreeItem
     /// <param name="onGetLoginURLFail">On get login URL fail.</param>
     public void GetLoginURL(ReturnFunction onGetLoginURLSuccess, ReturnFunction onGetLoginURLFail)
     {
+        send("loginUrl", null, delegate(string text)
+        {
+            loginURL = text;
+            call(onGetLoginURLSuccess);
+        }, onGetLoginURLFail);
     }
 
     /// <summary>
@@ -180,6 +263,7 @@ public class LegoAPI : TreeItem
     /// <param name="onBalanceFail">On balance fail.</param>
     public void GetBalance(ReturnFunction onBalanceSuccess, ReturnFunction onBalanceFail)
     {
+        send("balance", null, balanceAnswer(onBalanceSuccess), onBalanceFail);
     }
 
     /// <summary>
@@ -190,6 +274,7 @@ public class LegoAPI : TreeItem
     /// <param name="onWithdrawFail">On withdraw fail.</param>
     public void WithdrawCurrency(int withdrawAmount, ReturnFunction onWithdrawSuccess, ReturnFunction onWithdrawFail)
     {
+        send("withdraw?amount=" + withdrawAmount, null, balanceAnswer(onWithdrawSuccess), onWithdrawFail);
     }
 
     /// <summary>
@@ -200,6 +285,7 @@ public class LegoAPI : TreeItem
     /// <param name="onDepositFail">On deposit fail.</param>
     public void DepositCurrency(int depositAmount, ReturnFunction onDepositSuccess, ReturnFunction onDepositFail)
     {
+        send("deposit?amount=" + depositAmount, null, balanceAnswer(onDepositSuccess), onDepositFail);
     }
 
     public bool IsSignedIn

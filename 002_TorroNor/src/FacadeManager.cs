@@ -28,6 +28,7 @@ public class FacadeManager : TreeItem
     public static FacadeManager _instance;
     public static KickStart kickStart;
     private XMLData xmlData;
+    internal List<UpdatePair> updatePairs = new List<UpdatePair>();
 
     public FacadeManager() { }
 
@@ -123,6 +124,17 @@ public class FacadeManager : TreeItem
 		onLevelWasLoadedEvent = TreeItem.createTreeItem("onLevelWasLoaded");
 		onLevelWasLoadedEvent.getItem("event", CreationMode.Create).Value.String = "onLevelWasLoaded";
 		onLevelWasLoadedEvent.getItem("level", CreationMode.Create);
+	}
+
+	/// <summary>
+	/// Calls each update method that initChildren registered, once a frame.
+	/// </summary>
+	public void Update()
+	{
+		foreach (UpdatePair pair in updatePairs)
+		{
+			pair.methodToCall.Invoke(pair.itemToUpdate, null);
+		}
 	}
 
 	public void OnGUI()
