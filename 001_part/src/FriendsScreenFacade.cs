@@ -39,14 +39,13 @@ public class FriendsScreenFacade : ScreenFacade
 				
 				break;
 			
-			// Forwarded to every child; each item must be a ScreenSuperclass or the cast yields
-			// null and the call throws.
+			// Forwarded to every screen; other children, such as defaultSkinPath, are skipped.
 			case "startUpMode" :
 				
 				foreach(TreeItem item in this.items)
 			    {
 					ScreenSuperclass screen = item as ScreenSuperclass;
-					screen.receiveEvent(eventTreeItem);
+					if (screen != null) screen.receiveEvent(eventTreeItem);
 			    }
 							    
 				break;
@@ -56,7 +55,7 @@ public class FriendsScreenFacade : ScreenFacade
 				foreach(TreeItem item in this.items)
 			    {					
 					ScreenSuperclass screen = item as ScreenSuperclass;
-					screen.receiveEvent(eventTreeItem);
+					if (screen != null) screen.receiveEvent(eventTreeItem);
 			    }			
 				break;
 

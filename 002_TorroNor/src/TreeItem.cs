@@ -250,6 +250,7 @@ namespace TorroNor
 				Debug.Log("Event not found: events." + path);
 				return;
 			}
+			Debug.Log("Event: " + path);
 			foreach (TreeItem action in evt.items)
 			{
 				string targetPath = action.getItem("target").Value.String;

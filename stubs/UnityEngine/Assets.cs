@@ -40,8 +40,6 @@ namespace UnityEngine
 			CopyPropertiesFromMaterial(source);
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 
 		public Color GetColor(string propertyName)
@@ -87,8 +85,6 @@ namespace UnityEngine
 
 		/// <summary>Coordinates outside the texture wrap around or clamp, as wrapMode says.</summary>
 		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-
-		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
 
 		int Index(int x, int y)
 		{

@@ -62,8 +62,6 @@ namespace UnityEngine
 				shared[0] = value;
 			}
 		}
-
-		public Material sharedMaterial { get { return shared.Length == 0 ? null : shared[0]; } }
 	}
 
 	public sealed class AnimationClip : Object
@@ -114,9 +112,6 @@ namespace UnityEngine
 			states.Add(state);
 			if (this.clip == null) this.clip = clip;
 		}
-
-		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public bool Play()
 		{
@@ -192,15 +187,13 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool isPlaying;
 
 		public void Play()
 		{
-			isPlaying = clip != null;
 			if (clip != null) Engine.Played.Add(clip.name);
 		}
 
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
@@ -220,12 +213,11 @@ namespace UnityEngine
 
 		internal bool Hit(Ray ray, out float distance)
 		{
-			Vector3 s = transform.lossyScale;
 			Vector3 c = transform.TransformPoint(center);
 			distance = 0;
 			if (size == Vector3.zero)
 			{
-				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+				float r = radius;
 				Vector3 oc = ray.origin - c;
 				float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
 				if (disc < 0) return false;
@@ -236,7 +228,7 @@ namespace UnityEngine
 			// the box is turned with the object: test the ray in its local space
 			Quaternion inv = Quaternion.Inverse(transform.rotation);
 			Vector3 o = inv * (ray.origin - c), d = inv * ray.direction;
-			Vector3 half = Vector3.Scale(size, s) / 2;
+			Vector3 half = size / 2;
 			float near = float.NegativeInfinity, far = float.PositiveInfinity;
 			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z) };
 			for (int i = 0; i < 3; i++)
@@ -255,10 +247,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
-
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
@@ -275,8 +263,6 @@ namespace UnityEngine
 				{
 					best = d;
 					hitInfo.collider = c;
-					hitInfo.distance = d;
-					hitInfo.point = ray.GetPoint(d);
 				}
 			}
 			return hitInfo.collider != null;

@@ -238,7 +238,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static string GetString(string key) { string v; return values.TryGetValue(key, out v) ? v : ""; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 	}
 
 	/// <summary>Writes to the console and to Engine.Log.</summary>

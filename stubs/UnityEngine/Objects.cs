@@ -201,8 +201,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.scene) if (go.active && go.name == name) return go;
@@ -264,11 +262,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine c in Engine.routines) if (c.owner == this && c.methodName == methodName) c.done = true;
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.routines) if (c.owner == this) c.done = true;
 		}
 	}
 
@@ -335,17 +328,9 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		Vector3 localPos = Vector3.zero;
 		Quaternion localRot = Quaternion.identity;
-		Vector3 localScl = Vector3.one;
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-
-		public Vector3 lossyScale
-		{
-			get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); }
-		}
 
 		public Vector3 position
 		{
@@ -363,16 +348,9 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-
-		public Vector3 InverseTransformPoint(Vector3 p)
-		{
-			Vector3 s = lossyScale;
-			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
-			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
-		}
+		internal Vector3 TransformPoint(Vector3 p) { return position + rotation * p; }
+		internal Vector3 InverseTransformPoint(Vector3 p) { return Quaternion.Inverse(rotation) * (p - position); }
 
 		/// <summary>Setting the parent keeps the world position and rotation.</summary>
 		public Transform parent
@@ -429,8 +407,6 @@ namespace UnityEngine
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d);
 		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
@@ -520,7 +496,6 @@ namespace UnityEngine
 			map[src.transform] = dst.transform;
 			dst.transform.localPosition = src.transform.localPosition;
 			dst.transform.localRotation = src.transform.localRotation;
-			dst.transform.localScale = src.transform.localScale;
 			for (int i = 1; i < src.components.Count; i++)
 			{
 				Component c = (Component)Activator.CreateInstance(src.components[i].GetType(), true);
