@@ -241,9 +241,8 @@ public class CameraMotion : MonoBehaviour, ICameraScript
 			
 			// Upon completion, select the new camera AFTER everything else settles
 			if ( postTransitionCamera!=null ) {
-				// The camera manager is looked up through the game scene facade, so this works
-				// only if that facade holds a GameItem_CameraManager.
-				GameItem_CameraManager tempCam = ((TreeItem) FacadeManager.Instance).getItem( "facades.gameSceneFacade").Value.GameItem as GameItem_CameraManager;
+				// The camera manager is the scene item named CameraManager.
+				GameItem_CameraManager tempCam = ((TreeItem) FacadeManager.Instance).getItem( "facades.gameSceneFacade.objects.CameraManager").Value.GameItem as GameItem_CameraManager;
 				if ( tempCam != null ) {
 					tempCam.Select ( postTransitionCamera );
 				}

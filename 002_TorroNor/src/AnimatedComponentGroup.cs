@@ -612,9 +612,8 @@ namespace TorroNor{
 			
 			string topID = path.Pop();
 			
-			// The recursion is on this group, not on the matched child, with the rest of the path.
-			foreach(ComponentGroup item in componentGroups) if(item.name == topID) addRemoveEmphasisOn(path, doAdd);
-			foreach(AnimatedComponentGroup item in animatedComponentGroups) if(item.name == topID) addRemoveEmphasisOn(path, doAdd);
+			foreach(ComponentGroup item in componentGroups) if(item.name == topID) item.addRemoveEmphasisOn(path, doAdd);
+			foreach(AnimatedComponentGroup item in animatedComponentGroups) if(item.name == topID) item.addRemoveEmphasisOn(path, doAdd);
 			foreach(ButtonSuperclass item in buttons)	if(item.name == topID) {
 				if(doAdd)
 					item.addEmphasis();
@@ -801,7 +800,7 @@ namespace TorroNor{
 				do {
 					animCurrentFrame++;
 					animTimer -= animSpeed;
-				} while (animTimer >= animSpeed);
+				} while (animTimer - animSpeed >= animSpeed);
 			}
 			
 			// Pause or repeat animation if it reached its end

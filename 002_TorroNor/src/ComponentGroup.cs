@@ -490,7 +490,7 @@ public class ComponentGroup : TreeItem
 			foreach (AnimatedComponentGroup acg in animatedComponentGroups)
 			{
 				if (acg.name == childName)
-					addRemoveEmphasisOn(path, doAdd);
+					acg.addRemoveEmphasisOn(path, doAdd);
 			}
 			foreach (ButtonSuperclass button in buttons)
 			{

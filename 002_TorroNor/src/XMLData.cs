@@ -44,7 +44,7 @@ namespace TorroNor
 					bootparams = bootparams[1].Split('&');
 					foreach(string bootparam in bootparams)
 					{
-						string[] res = bootparam.Split('=');
+						string[] res = bootparam.Split(new char[] {'='}, 2);
 						switch(res[0])
 						{
 						case "config":

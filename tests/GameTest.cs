@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using TorroNor;
+using UnityEngine;
+
+/// <summary>
+/// Base of every test: the engine and the game's singletons start empty, since both are static.
+/// A test may start the account service stand-in on a free port; Boot then points the config at it.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected AccountServer server;
+	protected int port;
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		FacadeManager._instance = null;
+		LegoAPI._instance = null;
+	}
+
+	public virtual void Dispose()
+	{
+		if (server != null) server.Stop();
+	}
+
+	/// <summary>Starts the account service stand-in on a free port of this machine.</summary>
+	protected AccountServer StartService(bool signedIn, int balance = 0)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server = new AccountServer(port, signedIn, balance);
+		server.Start();
+		return server;
+	}
+
+	/// <summary>Boots through the example's setup; with a service started, the config's
+	/// facades.legoAPI.serviceUrl is pointed at it by one more XML file.</summary>
+	protected static FriendsKickstart Boot(Action<string> buildLevel = null)
+	{
+		return GameSetup.Boot(buildLevel).GetComponent<FriendsKickstart>();
+	}
+
+	protected FriendsKickstart BootWithService(Action<string> buildLevel = null)
+	{
+		FriendsKickstart kickStart = Boot(buildLevel);
+		List<TextAsset> xmls = new List<TextAsset>(kickStart.xmls);
+		TextAsset url = new TextAsset("<facades><legoAPI><serviceUrl value=\"http://127.0.0.1:" + port + "/\"/></legoAPI></facades>");
+		url.name = "serviceUrl";
+		xmls.Add(url);
+		kickStart.xmls = xmls.ToArray();
+		return kickStart;
+	}
+
+	/// <summary>Runs frames of 1/60 s.</summary>
+	protected static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Engine.Frame(1f / 60);
+		}
+	}
+}
