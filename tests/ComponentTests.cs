@@ -26,7 +26,7 @@ public class ComponentTests : GameTest
 	/// row (btnD)), txtCode.</summary>
 	private void boot()
 	{
-		GameSetup.Boot();
+		Boot();
 		Assert.True(GameSetup.RunUntilMainScreen());
 		new XMLData().addXMLFromString("<facades><screenFacade><compScreen type=\"ComponentTestScreen\">"
 			+ "<panel type=\"TorroNor.ComponentGroup\" rect=\"100,100,400,300\">"
@@ -36,6 +36,7 @@ public class ComponentTests : GameTest
 			+ "<row type=\"TorroNor.ComponentGroup\" rect=\"50,0,50,50\"><btnD type=\"TorroNor.ButtonSuperclass\" rect=\"0,0,50,50\"/></row></anim>"
 			+ "<txtCode type=\"TorroNor.InputTextFieldSuperclass\" rect=\"200,250,150,30\" labelText=\"code\"/>"
 			+ "</panel></compScreen></screenFacade></facades>");
+		// Groups localise their children only under a screen that has a localisation branch.
 		new XMLData().addXMLFromString("<localisation><compScreen/></localisation>");
 		ScreenFacade screens = Facades<ScreenFacade>.Instance;
 		screen = (ComponentTestScreen)screens["compScreen"];

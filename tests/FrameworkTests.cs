@@ -119,7 +119,7 @@ public class FrameworkTests : GameTest
 		string links = Path.Combine(dir, "links.xml");
 		File.WriteAllText(ext, "<config><logoUrl value=\"http://ext/\"/><fileLocation><extra3 value=\"" + links + "\"/></fileLocation>"
 			+ "<sizes><small value=\"1\"><old/></small></sizes><app value=\"[APPPATH]/a\"/><root value=\"[ROOTPATH]/a\"/></config>");
-		KickStart kick = BootWith("<o1><overlay overlayType=\"override\" path=\"config.sizes\"/><small value=\"2\"/></o1>",
+		BootWith("<o1><overlay overlayType=\"override\" path=\"config.sizes\"/><small value=\"2\"/></o1>",
 			"<o2><overlay overlayType=\"add\" path=\"config.sizes\"/><small value=\"3\"/></o2>",
 			"<o3><overlay overlayType=\"merge\" path=\"config\"/><sizes><large value=\"9\"/></sizes></o3>",
 			"<links><logo value=\"[config.logoUrl]home\"/></links>");
@@ -131,6 +131,7 @@ public class FrameworkTests : GameTest
 		Assert.Equal(new[] { "small:2", "small:3", "large:9" }, Item("config.sizes").items.Select(i => i.getId() + ":" + i.Value.String));
 		Assert.Equal("http://ext/home", Item("links.logo").Value.String);
 		Assert.EndsWith("/a", Item("config.app").Value.String);
+		Assert.DoesNotContain("[", Item("config.app").Value.String);
 		Assert.Equal(Item("config.app").Value.String, Item("config.root").Value.String);
 
 		FacadeManager.Instance.XMLData.saveTreeItemAsXML(Item("links"), XmlOverlayType.Override, "extra3", "");
@@ -153,7 +154,6 @@ public class FrameworkTests : GameTest
 			Boot();
 			Application.srcValue += queries[i];
 			Frames(10);
-			Console.WriteLine("CASE " + i);
 			Assert.Equal(logos[i], Item("config.logoUrl").Value.String);
 			Assert.Contains("KickStart: Done", Engine.Log);
 		}
@@ -187,7 +187,7 @@ public class FrameworkTests : GameTest
 	public void ScriptAddedByNameTakesFieldsAndPropertiesFromTheTree()
 	{
 		GameObject go = new GameObject("holder");
-		TreeItem info = new XMLData().getItemFromXML("<FrameworkTestBehaviour ignored=\"1\"><count value=\"3\"/><speed value=\"1.5\"/>"
+		TreeItem info = new XMLData().getItemFromXML("<FrameworkTestBehaviour><count value=\"3\"/><speed value=\"1.5\"/>"
 			+ "<label value=\"hi\"/><on value=\"true\"/><skin/><Size value=\"7\"/><nothing value=\"1\"/></FrameworkTestBehaviour>");
 		Material mat = new Material((Shader)null);
 		info.getItem("skin").Value.SetValue(mat);

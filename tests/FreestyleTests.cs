@@ -1,74 +1,66 @@
 using System;
-using System.Linq;
 using TorroNor;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// Issue 7, job 2: freestyle, played from the main menu into the Bedroom (Levels.Bedroom) with the
+/// account service signed in.
+/// </summary>
 public class FreestyleTests : GameTest
 {
-	static GameObject Part(string name, Vector3 pos, string tag)
+	// Centres on the 1024x768 screen: the HUD's bottom corners (freestyle / back, confirm / submit),
+	// the dress-up arrows, the mirror menu's hair, eyes and skin buttons.
+	static readonly Vector2 Back = new Vector2(76, 702), Submit = new Vector2(947, 702), Left = new Vector2(70, 384),
+		Right = new Vector2(954, 384), Hair = new Vector2(403, 708), Eyes = new Vector2(512, 708), Skin = new Vector2(620, 708);
+
+	static FriendsGameSceneFacade Scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }
+
+	static CarouselFacade Carousel { get { return Facades<CarouselFacade>.Instance; } }
+
+	static AvatarItem Worn { get { return GameObject.Find("Girl").GetComponent<GameItem_Girl>().avatar; } }
+
+	static bool Showing(string screen) { return Facades<ScreenFacade>.Instance.isShowing(screen); }
+
+	static void Press(Vector2 point, int frames)
 	{
-		GameObject go = new GameObject(name);
-		go.tag = tag;
-		go.transform.position = pos;
-		return go;
+		Engine.MoveMouse(point.x, point.y);
+		Frames(1);
+		Engine.Click(point.x, point.y);
+		Frames(frames);
 	}
 
-	static void Girl(string name, Vector3 pos)
+	/// <summary>Where the room's camera sees the named object (GUI coordinates).</summary>
+	static Vector2 Spot(string name)
 	{
-		GameObject girl = Part(name, pos, "Parsable");
-		girl.AddComponent<Collider>().radius = 1f;
-		Animation anim = girl.AddComponent<Animation>();
-		foreach (string clip in new[] { "happy_idle", "walking_8", "joyful_jump", "dance" }) anim.AddClip(new AnimationClip(), clip);
-		foreach (string mesh in new[] { "H_01", "H_02", "H_03", "T_01", "T_02", "T_03", "L_01", "L_02", "L_03", "S_01", "S_02", "S_03", "F_01" })
-		{
-			GameObject part = (GameObject)UnityEngine.Object.Instantiate(Engine.Prefab(mesh));
-			part.name = mesh;
-			part.transform.parent = girl.transform;
-		}
+		Camera cam = Scene.CameraManager.GetSelectedCamera();
+		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (GameObject.Find(name).transform.position - cam.transform.position);
+		float tan = (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2);
+		return new Vector2((p.x / p.z / tan * Screen.height / Screen.width + 1) * Screen.width / 2, (1 - p.y / p.z / tan) * Screen.height / 2);
 	}
 
-	static void Room(string level)
+	/// <summary>The colour bar's button i (0-9) once the bar has slid in.</summary>
+	static Vector2 Colour(int i)
 	{
-		if (level != "Bedroom") return;
-		foreach (string cam in new[] { "MoveCam", "GirlCam", "BedroomMoveCam" }) new GameObject(cam).AddComponent<Camera>();
-		Part("PictureCam", Vector3.zero, "Parsable").AddComponent<Camera>();
-		Girl("Girl", new Vector3(3, 0, 10));
-		Girl("Girl_Compare", new Vector3(-30, 0, 10));
-		GameObject carousel = Part("Carousel", new Vector3(0, 0, 12), "Parsable");
-		carousel.AddComponent<GameItem_Carousel>().nodes = new[] { carousel.transform, carousel.transform };
-		Part("Locator_dressUpAreaMain", new Vector3(3, 0, 10), "Parsable");
-		Part("Locator_GirlCam", Vector3.zero, "Parsable");
-		Part("PathLocator_Top", new Vector3(2, 0, 9), "Parsable");
-		Part("Wardrobe", new Vector3(-3, 0, 10), "itemTop").AddComponent<Collider>().radius = 1f;
+		return new Vector2(323 + 11.5f + (i % 5) * 72 + 34, 648 + (i < 5 ? 10 : 56) + 20);
+	}
+
+	/// <summary>Boots to the main menu with that balance and presses the freestyle button.</summary>
+	void PlayFreestyle(int balance)
+	{
+		StartService(true, balance);
+		BootWithService(Levels.Build);
+		Assert.True(GameSetup.RunUntilMainScreen());
+		Press(Back, 120);
 	}
 
 	[Fact]
 	public void Scratch()
 	{
-		StartService(true, 100);
-		BootWithService(Room);
-		Assert.True(GameSetup.RunUntilMainScreen());
-		Engine.PressKey(KeyCode.B);
-		Frames(120);
-		Engine.Log.Add("=== click wardrobe");
-		Engine.Click(312, 384);
-		Frames(300);
-		Engine.Log.Add("=== screens dressUp " + Facades<ScreenFacade>.Instance.isShowing("dressUpScreen"));
-		CarouselFacade c = Facades<CarouselFacade>.Instance;
-		Engine.Log.Add("=== highlighted " + c.currentHighlightedItem().getId());
-		object du = FacadeManager.Instance.getItem("facades.screenFacade.dressUpScreen");
-		ComponentGroup ag = (ComponentGroup)typeof(FriendsScreen).GetField("actionGrp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(du);
-		Engine.Log.Add("=== action " + ag.containingBox + " " + ag.currentMovementState);
-		Engine.Click(70, 384);
-		Frames(60);
-		Engine.Log.Add("=== highlighted " + c.currentHighlightedItem().getId());
-		Engine.Click(323 + 11.5f + 72 * 3 + 30, 648 + 30);
-		Frames(30);
-		Engine.Log.Add("=== colour " + c.currentColorID);
-		Engine.Click(947, 702);
-		Frames(60);
-		Engine.Log.Add("=== dressUp " + Facades<ScreenFacade>.Instance.isShowing("dressUpScreen") + " score " + Facades<FriendsGameSceneFacade>.Instance.Score);
+		PlayFreestyle(150);
+		Engine.Log.Add("=== in room " + Showing("bedroomScreen") + Scene.GameMode + Scene.Score);
+		Press(Spot("itemTop"), 150);
+		Engine.Log.Add("=== dressUp " + Showing("dressUpScreen") + Carousel.currentHighlightedItem().getId());
 		System.IO.File.WriteAllLines("/tmp/free/log.txt", Engine.Log);
 	}
 }

@@ -17,6 +17,8 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Engine.Reset();
+		// XMLData keeps the data path it first sees for the whole run.
+		Application.dataPath = GameSetup.ConfigFolder;
 		FacadeManager._instance = null;
 		LegoAPI._instance = null;
 	}

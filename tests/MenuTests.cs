@@ -58,6 +58,14 @@ public class MenuTests : GameTest
 		return (ApparelItem)FacadeManager.Instance.getItem("facades.gameData.carouselFacade." + part + ".slots." + id);
 	}
 
+	/// <summary>Types into the unlock code screen's field, then presses Yes.</summary>
+	static void Enter(string text)
+	{
+		Engine.Type(text);
+		Frames(1);
+		Click(codeYes);
+	}
+
 	/// <summary>The unlock code screen's answer, and the localised text it should be.</summary>
 	static string Answer() { return Field<ButtonSuperclass>(screens["unlockCodeScreen"], "btnResponseText").labelText; }
 	static string Text(string id) { return FacadeManager.Instance.getItem("localisation.unlockCode." + id).Value.String; }
@@ -94,8 +102,7 @@ public class MenuTests : GameTest
 		Menu(true);
 		Click(unlockCode);
 		Assert.True(screens.isShowing("unlockCodeScreen"));
-		Engine.Type("friends");
-		Click(codeYes);
+		Enter("friends");
 		Assert.Equal(Text("codeGood"), Answer());
 		Assert.True(Item("hairs", "hair03").IsOwned && Item("shoes", "shoes03").IsOwned);
 
@@ -115,12 +122,10 @@ public class MenuTests : GameTest
 		Click(codeYes);
 		Assert.Equal(Text("invalidCode"), Answer());
 		Click(codeNo);
-		Engine.Type("wrong");
-		Click(codeYes);
+		Enter("wrong");
 		Assert.Equal(Text("invalidCode"), Answer());
 		Click(codeNo);
-		Engine.Type("\b\b\b\b\bFriends");
-		Click(codeYes);
+		Enter("\b\b\b\b\bFriends");
 		Assert.Equal(Text("codeInUse"), Answer());
 
 		Click(codeNo);

@@ -1,99 +1,159 @@
 using System;
-using System.Linq;
+using System.Reflection;
 using TorroNor;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>
+/// Issue 7, job 1: the timed game, played from the main menu into the Bedroom (Levels.Bedroom)
+/// with the account service signed in and 100 in the account.
+/// </summary>
 public class TimedGameTests : GameTest
 {
-	readonly ITestOutputHelper output;
-	public TimedGameTests(ITestOutputHelper output) { this.output = output; }
+	// Centres of the HUD buttons on the 1024x768 screen: bottom right (Play, Begin, confirm,
+	// submit), bottom left (back), top left (hint), and the dress-up screen's right arrow.
+	static readonly Vector2 Submit = new Vector2(947, 702), Back = new Vector2(76, 702), Hint = new Vector2(73, 77), Right = new Vector2(954, 384);
+	static readonly string[] Parts = { "Hair", "Top", "Bottom", "Shoes" };
 
+	static FriendsGameSceneFacade Scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }
+
+	static bool Showing(string screen) { return Facades<ScreenFacade>.Instance.isShowing(screen); }
+
+	static GameItem_Girl Girl(string name) { return GameObject.Find(name).GetComponent<GameItem_Girl>(); }
+
+	/// <summary>The mouse goes over the point, then clicks there, as a player's does.</summary>
+	static void Press(Vector2 point, int frames)
+	{
+		Engine.MoveMouse(point.x, point.y);
+		Frames(1);
+		Engine.Click(point.x, point.y);
+		Frames(frames);
+	}
+
+	/// <summary>Where the camera the game raycasts from sees the named object (GUI coordinates).</summary>
 	static Vector2 Spot(string name)
 	{
-		Camera cam = Facades<FriendsGameSceneFacade>.Instance.CameraManager.GetSelectedCamera();
+		Camera cam = Scene.CameraManager.GetSelectedCamera();
 		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (GameObject.Find(name).transform.position - cam.transform.position);
 		float tan = (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2);
 		return new Vector2((p.x / p.z / tan * Screen.height / Screen.width + 1) * Screen.width / 2, (1 - p.y / p.z / tan) * Screen.height / 2);
 	}
 
-	void Mark(string s) { Engine.Log.Add("=========== " + s); }
-
-	static void Press(float x, float y)
+	/// <summary>The text a button of the compare screen shows.</summary>
+	static string Label(string button)
 	{
-		Engine.MoveMouse(x, y);
-		Frames(1);
-		Engine.Click(x, y);
-		Frames(1);
+		FieldInfo field = typeof(CompareScreen).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance);
+		return ((ButtonSuperclass)field.GetValue(Facades<ScreenFacade>.Instance["compareScreen"])).labelText;
 	}
 
-	static GameItem_Girl Girl(string name) { return GameObject.Find(name).GetComponent<GameItem_Girl>(); }
-
-	[Fact]
-	public void Scratch2()
+	/// <summary>Boots to the main menu, presses Play and lets the intro run into the Bedroom.</summary>
+	void PlayToCompareScreen()
 	{
 		StartService(true, 100);
 		BootWithService(Levels.Build);
-		try {
 		Assert.True(GameSetup.RunUntilMainScreen());
-		Press(947, 702);
-		Frames(400);
-		Press(947, 702);
-		Frames(60);
-		Mark("hint " + Facades<FriendsGameSceneFacade>.Instance.GameTime);
-		Press(73, 77);
-		Frames(60 * 27);
-		Mark("27s " + Facades<FriendsGameSceneFacade>.Instance.GameTime);
-		Frames(60 * 4);
-		Mark("31s " + Facades<FriendsGameSceneFacade>.Instance.GameTime + " " + string.Join(",", Engine.Played));
-		} finally {
-		foreach (string l in Engine.Log) if (!l.StartsWith("+++") && !l.StartsWith("---") && !l.StartsWith("Event received at") && !l.StartsWith(" ___") && !l.StartsWith("ABOUT") && !l.StartsWith("new type")) output.WriteLine(l);
-		}
+		Press(Submit, 400);
 	}
 
-	[Fact]
-	public void Scratch()
+	/// <summary>Turns the carousel right until the girl wears the friend's piece.</summary>
+	static void TurnToFriend(int part)
 	{
-		StartService(true, 100);
-		BootWithService(Levels.Build);
-		try {
-		Assert.True(GameSetup.RunUntilMainScreen());
-		Mark("play");
-		Press(947, 702);
-		Frames(400);
-		Mark("begin " + Application.loadedLevelName + " " + Facades<FriendsGameSceneFacade>.Instance.FriendName);
-		Press(947, 702);
-		Frames(60);
-		string[] parts = { "Hair", "Top", "Bottom", "Shoes" };
-		for (int i = 0; i < 4; i++)
+		for (int turns = 0; turns < 8 && !Girl("Girl").avatar.apparelItems[part].IsEqual(Girl("Girl_Compare").avatar.apparelItems[part]); turns++)
 		{
-			Vector2 s = Spot("item" + parts[i]);
-			Mark(parts[i] + " at " + s.x + "," + s.y);
-			Press(s.x, s.y);
-			Frames(120);
-			for (int n = 0; n < 6 && !Girl("Girl").avatar.apparelItems[i].IsEqual(Girl("Girl_Compare").avatar.apparelItems[i]); n++)
-			{
-				Mark("right");
-				Press(954, 384);
-				Frames(60);
-			}
-			Mark("confirm");
-			Press(947, 702);
-			Frames(60);
+			Press(Right, 60);
 		}
-		Mark("submit");
-		Press(947, 702);
-		Frames(120);
-		Mark("back");
-		Press(76, 702);
-		Frames(60);
-		Mark("back2");
-		Press(76, 702);
-		Frames(200);
-		Mark("end " + Application.loadedLevelName + " " + Facades<FriendsGameSceneFacade>.Instance.Score + " " + server);
-		} finally {
-		foreach (string l in Engine.Log) if (!l.StartsWith("+++") && !l.StartsWith("---") && !l.StartsWith("Event received at") && !l.StartsWith(" ___") && !l.StartsWith("ABOUT") && !l.StartsWith("new type")) output.WriteLine(l);
-		}
+	}
+
+	/// <summary>Clicks the part's item in the room, dresses (or not) like the friend, confirms.</summary>
+	static void Dress(int part, bool likeFriend)
+	{
+		Press(Spot("item" + Parts[part]), 120);
+		if (likeFriend) TurnToFriend(part);
+		Press(Submit, 60);
+	}
+
+	[Fact]
+	public void DressingLikeTheFriendScoresGoodAndDepositsTheWin()
+	{
+		PlayToCompareScreen();
+		Assert.Equal("Bedroom", Application.loadedLevelName);
+		Assert.True(Showing("compareScreen"));
+		Assert.Equal("Stephanie", Label("btnStar"));
+
+		Press(Submit, 60);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.True(Scene.GameTime > 0.9f);
+
+		Press(Spot("itemHair"), 10);
+		Assert.True(Girl("Girl").isWalking);
+		Frames(110);
+		Assert.True(Showing("dressUpScreen"));
+		Assert.True(Facades<CarouselFacade>.Instance.isInUse);
+		string hair = Girl("Girl").avatar.Hair.saveString();
+		Press(Right, 60);
+		Assert.NotEqual(hair, Girl("Girl").avatar.Hair.saveString());
+		TurnToFriend(0);
+		Press(Submit, 60);
+		Assert.True(Showing("bedroomScreen"));
+		for (int part = 1; part < 4; part++) Dress(part, true);
+
+		Press(Submit, 60);
+		Assert.True(Showing("compareScreen"));
+		Assert.Equal("Well Done!", Label("btnHeader"));
+		Assert.Equal(200, Scene.Score);
+		Assert.Equal(200, LegoAPI.Instance.currentBalance);
+	}
+
+	[Fact]
+	public void WrongOutfitFailsAndBackSavesAndReturnsToTheMenu()
+	{
+		PlayToCompareScreen();
+		Press(Submit, 60);
+		for (int part = 0; part < 4; part++) Dress(part, false);
+		Press(Submit, 60);
+		Assert.Equal("Bad Luck", Label("btnHeader"));
+		Assert.Equal(100, Scene.Score);
+		Assert.Contains("failure", Engine.Played);
+
+		Press(Back, 60);
+		Assert.True(Showing("bedroomScreen"));
+		Press(Back, 200);
+		Assert.Equal("FrontGarden", Application.loadedLevelName);
+		Assert.True(Showing("mainScreen"));
+		string service = "http://127.0.0.1:" + port + "/load?key=";
+		Assert.Contains("<avatarName>Default</avatarName>", new WWW(service + "friendsCommon").text);
+		Assert.Contains("<carouselItemsOwned>", new WWW(service + "friendsDressUp").text);
+
+		// The next game, with the next friend, offers no submit before the clothes are chosen.
+		Press(Submit, 400);
+		Assert.Equal("Andrea", Label("btnStar"));
+		Press(Submit, 60);
+		Press(Submit, 60);
+		Assert.True(Showing("bedroomScreen"));
+	}
+
+	[Fact]
+	public void HintShowsTheCompareScreenInDoubleTimeAndTimeUpEndsInFail()
+	{
+		PlayToCompareScreen();
+		Press(Submit, 60);
+		Press(Spot("itemHair"), 120);
+		float begun = Scene.GameTime;
+		Press(Hint, 60 * 25);
+		Assert.True(Showing("compareScreen"));
+		Assert.InRange(Scene.GameTime - begun, 49.5f, 50.5f);
+
+		Press(Back, 60);
+		Assert.True(Showing("dressUpScreen"));
+		Assert.InRange(Scene.GameTime - begun, 50.5f, 51.5f);
+		Press(Submit, 60);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.DoesNotContain("failure", Engine.Played);
+
+		Frames(60 * 8);
+		Assert.Equal("Bad Luck", Label("btnHeader"));
+		Assert.Contains("timer_tick", Engine.Played);
+		Assert.Contains("failure", Engine.Played);
+		Assert.Equal(100, Scene.Score);
 	}
 }

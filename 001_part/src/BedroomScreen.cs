@@ -155,6 +155,7 @@ public class BedroomScreen : FriendsScreen
 		
 		switch (eventType) {
 			case "setUpGame":
+				doShowConfirm = false;
 				if (gameSceneFacade.GameMode == "bedroom") {
 	            	doDisplayBack = true;
 	            	doDisplayTimer = true;

@@ -18,7 +18,7 @@ public class ControllerManager
 	
 	private static ControllerProvider[] FindByType( System.Type type ) 
 	{
-		// type must be GameObject or a subclass, because each result is cast to GameObject below.
+		// type is a component type: the provider is looked up beside each component found.
 		UnityEngine.Object[] objects = UnityEngine.Object.FindObjectsOfType ( type );
 
 		if ( objects.Length == 0 ) {
@@ -30,7 +30,7 @@ public class ControllerManager
 		// This actually copies the pointers to the script components...
 		int i = 0;
 		foreach ( UnityEngine.Object o in objects ) {
-			Component comp = ( (GameObject) o ).GetComponent ( typeof ( ControllerProvider ) );
+			Component comp = ( (Component) o ).GetComponent ( typeof ( ControllerProvider ) );
 			
 			if ( comp != null ) {
 					// Objects without a provider are skipped, so the array is filled only up to i.

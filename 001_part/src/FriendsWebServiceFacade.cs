@@ -13,8 +13,6 @@ public class FriendsWebServiceFacade : WebServiceFacade
 	
 	public override void signIn(ReturnFunction onSignin, ReturnFunction onSignInFail, bool doFakeSucessInEditor)
 	{
-		base.signIn(onSignin, onSignInFail, doFakeSucessInEditor);
-
 		// Callbacks are stored before the check because the answer can come back later.
 		onSuccessLoad = onSignin;
 		onFailLoad = onSignInFail;

@@ -60,6 +60,8 @@ namespace TorroNor
 							break;
 						}
 					}
+					if(!hasUsedExternalConfig)
+						init2();
 				}
 				else
 				{
@@ -120,6 +122,8 @@ namespace TorroNor
 				Debug.Log ("WWW.text = " + xmlString);
 			if(!string.IsNullOrEmpty(xmlString))
 				addXMLFromString(xmlString);
+			else
+				hasUsedExternalConfig = false;
 			init2();
 		}
 		
