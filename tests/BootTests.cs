@@ -3,15 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The game boots through the example's setup to the main menu.</summary>
-public class BootTests
+public class BootTests : GameTest
 {
-	public BootTests()
-	{
-		Engine.Reset();
-		FacadeManager._instance = null;
-		LegoAPI._instance = null;
-	}
-
 	[Fact]
 	public void BootShowsTheMainScreenWithTheFacadesRegistered()
 	{

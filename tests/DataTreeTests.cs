@@ -28,18 +28,8 @@ public class GameItem_DataTreeTest : GameItem
 }
 
 /// <summary>The data tree: paths, XML, merge and overlay, the typed store, events, updates and saving.</summary>
-public class DataTreeTests
+public class DataTreeTests : GameTest
 {
-	public DataTreeTests()
-	{
-		FacadeManager._instance = null;
-		Engine.Reset();
-	}
-
-	private static void load(string xml)
-	{
-		new XMLData().addXMLFromString(xml);
-	}
 
 	private static TreeItem item(string path)
 	{
@@ -79,7 +69,7 @@ public class DataTreeTests
 	[Fact]
 	public void XmlMakesTypedItemsValuesAndAttributeItems()
 	{
-		load("<facades><rec type=\"DataTreeTestFacade\" value=\"7\" mode=\"fast\"><speed value=\"1.5\"/></rec>"
+		LoadXml("<facades><rec type=\"DataTreeTestFacade\" value=\"7\" mode=\"fast\"><speed value=\"1.5\"/></rec>"
 			+ "<list><do value=\"a\"/><do value=\"b\"/></list></facades>");
 
 		Assert.IsType<DataTreeTestFacade>(item("facades.rec"));
@@ -93,15 +83,15 @@ public class DataTreeTests
 	[Fact]
 	public void FilesWithTheSameRootMergeAndOverlayReplaces()
 	{
-		load("<config><a value=\"1\"/><b value=\"2\"><c value=\"3\"/></b></config>");
-		load("<config><b value=\"20\"><d value=\"4\"/></b><e value=\"5\"/></config>");
+		LoadXml("<config><a value=\"1\"/><b value=\"2\"><c value=\"3\"/></b></config>");
+		LoadXml("<config><b value=\"20\"><d value=\"4\"/></b><e value=\"5\"/></config>");
 
 		Assert.Equal(new[] { "a", "b", "e" }, item("config").items.Select(i => i.getId()));
 		Assert.Equal(20, item("config.b").Value.Int);
 		Assert.Equal(3, item("config.b.c").Value.Int);
 		Assert.Equal(4, item("config.b.d").Value.Int);
 
-		load("<patch><overlay overlayType=\"override\" path=\"config\"/><b value=\"9\"/></patch>");
+		LoadXml("<patch><overlay overlayType=\"override\" path=\"config\"/><b value=\"9\"/></patch>");
 		Assert.Equal(new[] { "a", "b", "e" }, item("config").items.Select(i => i.getId()));
 		Assert.Equal(9, item("config.b").Value.Int);
 		Assert.Null(item("config.b.c"));
@@ -127,8 +117,8 @@ public class DataTreeTests
 	[Fact]
 	public void EventsReachFacadesSceneItemsAndEverythingBelowAnItem()
 	{
-		load("<facades><rec type=\"DataTreeTestFacade\"/><scene type=\"TorroNor.GameSceneFacade\"/></facades>");
-		load("<events><Test><go><do target=\"facades.rec\" event=\"first\" who=\"Test_item\"/>"
+		LoadXml("<facades><rec type=\"DataTreeTestFacade\"/><scene type=\"TorroNor.GameSceneFacade\"/></facades>");
+		LoadXml("<events><Test><go><do target=\"facades.rec\" event=\"first\" who=\"Test_item\"/>"
 			+ "<do target=\"facades.scene\" event=\"second\" gameItem=\"Test_item\"/></go></Test></events>");
 		GameSceneFacade scene = (GameSceneFacade)item("facades.scene");
 		Facades<GameSceneFacade>.Register(scene);
@@ -155,7 +145,7 @@ public class DataTreeTests
 	[Fact]
 	public void UpdateMethodNamedInXmlRunsOncePerUpdate()
 	{
-		load("<facades><rec type=\"DataTreeTestFacade\" update=\"tick\"/></facades>");
+		LoadXml("<facades><rec type=\"DataTreeTestFacade\" update=\"tick\"/></facades>");
 		FacadeManager.Instance.init();
 
 		FacadeManager.Instance.Update();
@@ -167,12 +157,12 @@ public class DataTreeTests
 	[Fact]
 	public void SaveXmlLeavesOutHiddenItemsAndLoadsBack()
 	{
-		load("<config><rec type=\"DataTreeTestFacade\" value=\"1\" mode=\"fast\"/><secret value=\"x\"/></config>");
+		LoadXml("<config><rec type=\"DataTreeTestFacade\" value=\"1\" mode=\"fast\"/><secret value=\"x\"/></config>");
 		item("config.secret").saveRule = 'H';
 
 		string xml = XMLData.stringFromXML(item("config").createSaveXML("config"));
 		FacadeManager._instance = null;
-		load(xml);
+		LoadXml(xml);
 
 		Assert.Null(item("config.secret"));
 		Assert.IsType<DataTreeTestFacade>(item("config.rec"));

@@ -54,13 +54,65 @@ public class FreestyleTests : GameTest
 		Press(Back, 120);
 	}
 
+	static void L(string s) { Engine.Log.Add("=== " + s); }
+
+	static string State()
+	{
+		string v = "";
+		foreach (string sn in new[] { "mainScreen", "bedroomScreen", "dressUpScreen", "compareScreen" }) if (Showing(sn)) v += sn + " ";
+		return v + Scene.GameMode + " score " + Scene.Score + " bal " + LegoAPI.Instance.currentBalance + " top " + Worn.Top.mesh.name + " hair " + Worn.Hair.mesh.name + " saved top " + Scene.SavedPlayer.Top.mesh.name + " sel " + Scene.IsSelectingClothes + " walk " + Scene.IsWalkingToItem;
+	}
+
 	[Fact]
 	public void Scratch()
 	{
+		try {
 		PlayFreestyle(150);
-		Engine.Log.Add("=== in room " + Showing("bedroomScreen") + Scene.GameMode + Scene.Score);
+		L("in room " + State());
 		Press(Spot("itemTop"), 150);
-		Engine.Log.Add("=== dressUp " + Showing("dressUpScreen") + Carousel.currentHighlightedItem().getId());
+		ApparelItem it = Carousel.currentHighlightedItem();
+		L("dressUp " + State() + " " + it.getId() + " owned " + it.IsOwned);
+		Press(Left, 60);
+		it = Carousel.currentHighlightedItem();
+		L("left " + State() + " " + it.getId() + " owned " + it.IsOwned + " money " + it.MoneyValue + " locked " + it.IsLocked);
+		Press(Colour(3), 30);
+		L("colour " + Worn.Top.Color + " pal " + Carousel.CurrentPalette.getColor(3));
+		Press(Submit, 60);
+		L("confirm " + State());
+		foreach (string part in new[] { "itemBottom", "itemShoes" }) { Press(Spot(part), 150); L(part + State()); Press(Submit, 60); L("conf " + State()); }
+		Press(Spot("itemHair"), 150);
+		L("hair " + State());
+		Press(Left, 60);
+		L("hair left " + State());
+		Press(Back, 60);
+		L("hair back " + State() + " all " + Scene.HasSelectedAllClothes);
+		Press(Spot("Girl"), 60);
+		L("girl " + State() + " mirror " + Scene.IsMirrorMode);
+		Press(Hair, 60);
+		L("mirror hair " + State());
+		Press(Colour(6), 30);
+		L("hair colour " + Worn.Hair.Color);
+		Press(Submit, 60);
+		L("hair conf " + State() + " mirror " + Scene.IsMirrorMode);
+		Press(Eyes, 60);
+		L("eyes " + State());
+		Press(Colour(5), 30);
+		L("eyes colour " + Worn.faceColors[0]);
+		Press(Submit, 60);
+		L("eyes conf " + State());
+		Press(Skin, 60);
+		Press(Colour(7), 30);
+		L("skin colour " + Worn.skinColor);
+		Press(Submit, 60);
+		L("skin conf " + State());
+		Press(Back, 60);
+		L("mirror back " + State());
+		Press(Submit, 60);
+		L("submit " + State() + " img " + Scene.SavedPlayer.avatarImage.Length + " " + Scene.loggedInState);
+		Press(Back, 200);
+		L("back " + State() + Application.loadedLevelName + " " + Scene.loggedInState);
+		} finally {
 		System.IO.File.WriteAllLines("/tmp/free/log.txt", Engine.Log);
+		}
 	}
 }

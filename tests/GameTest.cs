@@ -58,6 +58,12 @@ public abstract class GameTest : IDisposable
 		return kickStart;
 	}
 
+	/// <summary>Merges an XML file's root into the tree, as the config files are.</summary>
+	protected static void LoadXml(string xml)
+	{
+		new XMLData().addXMLFromString(xml);
+	}
+
 	/// <summary>Runs frames of 1/60 s.</summary>
 	protected static void Frames(int count)
 	{

@@ -138,7 +138,8 @@ public class MenuTests : GameTest
 	{
 		StartService(true, 250);
 		BootWithService(Levels.Build);
-		Frames(2);
+		for (int i = 0; i < 60 && Facades<AvatarFacade>.Instance == null; i++) Frames(1);
+		Assert.False(GameSetup.MainScreenVisible);
 		Assert.True(Field<bool>(screens["mainScreen"], "doDisplayLogo"));
 		Save("friendsCommon", "<save>" + Facades<AvatarFacade>.Instance["Stephanie"].saveString() + "</save>");
 		Save("friendsDressUp", "<save><carouselItemsOwned><hairs>hair02</hairs><tops></tops><bottoms></bottoms><shoes></shoes></carouselItemsOwned></save>");

@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
 using TorroNor;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>The scene scripts, built in a level as the scene holds them and driven by events.</summary>
 public class SceneScriptTests : GameTest
 {
-	ITestOutputHelper output;
-	public SceneScriptTests(ITestOutputHelper o) { output = o; }
 	int sent;
 
 	/// <summary>Boots to the main menu; level adds its objects to FrontGarden.</summary>
@@ -76,7 +72,7 @@ public class SceneScriptTests : GameTest
 		Assert.Equal(Vector3.zero, move.transform.position);
 		Assert.Equal(Vector3.forward, move.transform.forward);
 		Assert.Equal(60f, move.fieldOfView);
-		foreach (string l in Engine.Log) if (l.StartsWith("Error")) output.WriteLine(l);
+		noErrors();
 	}
 
 	[Fact]
@@ -126,13 +122,12 @@ public class SceneScriptTests : GameTest
 		send("CameraManager", "event=\"setFoV\" camera=\"MoveCam\" fov=\"25\"");
 		Assert.Equal(25f, GameObject.Find("Main Camera").camera.fieldOfView);
 		Assert.Equal(60f, move.fieldOfView);
-		foreach (string l in Engine.Log) if (l.StartsWith("Error")) output.WriteLine(l);
+		noErrors();
 	}
 
 	[Fact]
 	public void GirlWalksAPathWithFirstCustomAndLastNodeEvents()
 	{
-		new XMLData();
 		GameItem_Girl girl = null;
 		boot(() =>
 		{
@@ -165,15 +160,23 @@ public class SceneScriptTests : GameTest
 			+ "</Path></events>");
 		Engine.Played.Clear();
 
+		girl.transform.position = new Vector3(5, 0, 5);
 		send("Girl", "event=\"startNodeWalking\"");
+		Assert.Equal(Vector3.zero, girl.transform.position);
 		Assert.Equal(new[] { "game_start" }, Engine.Played);
 		Assert.True(girl.isWalking);
+
+		// The custom node stops the walk and sends its event; nextWalkNode goes on to the end.
 		Frames(60);
-		output.WriteLine(girl.transform.position + " " + girl.isWalking + " " + string.Join(",", Engine.Played));
+		Assert.Equal(new[] { "game_start", "cash" }, Engine.Played);
+		Assert.False(girl.isWalking);
+		Assert.InRange(girl.transform.position.z, 0.5f, 2.5f);
 		send("Girl", "event=\"nextWalkNode\"");
 		Frames(90);
-		output.WriteLine(girl.transform.position + " " + girl.isWalking + " " + string.Join(",", Engine.Played));
-		foreach (string l in Engine.Log) if (l.StartsWith("Error")) output.WriteLine(l);
+		Assert.Equal(new[] { "game_start", "cash", "success" }, Engine.Played);
+		Assert.False(girl.isWalking);
+		Assert.InRange(girl.transform.position.z, 2.9f, 3.1f);
+		noErrors();
 	}
 
 	[Fact]
@@ -191,11 +194,11 @@ public class SceneScriptTests : GameTest
 		Quaternion docked = wheel.transform.rotation;
 		Frames(10);
 		Assert.Equal(docked.eulerAngles, wheel.transform.eulerAngles);
+		// It rests in the middle of a segment, still turning about its own x axis only.
 		Vector3 f = wheel.transform.forward;
-		float angle = (float)Math.Atan2(-f.y, f.z) * Mathf.Rad2Deg;
-		output.WriteLine(angle + " " + f);
-		Assert.Equal(22.5f, (angle + 360) % 45, 2);
 		Assert.Equal(0f, f.x, 4);
+		Assert.Equal(22.5f, ((float)Math.Atan2(-f.y, f.z) * Mathf.Rad2Deg + 360) % 45, 2);
+		noErrors();
 	}
 
 	[Fact]

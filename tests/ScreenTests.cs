@@ -40,26 +40,16 @@ public class ScreenTestTimerScreen : FriendsScreen
 }
 
 /// <summary>Screens through ScreenFacade, cut scenes, and the HUD timer strip.</summary>
-public class ScreenTests
+public class ScreenTests : GameTest
 {
-	public ScreenTests()
-	{
-		FacadeManager._instance = null;
-		Engine.Reset();
-	}
-
-	private static void load(string xml)
-	{
-		new XMLData().addXMLFromString(xml);
-	}
 
 	[Fact]
 	public void ScreenReachesItsGroupsOnlyWhileVisible()
 	{
-		load("<facades><screenFacade type=\"TorroNor.ScreenFacade\">"
+		LoadXml("<facades><screenFacade type=\"TorroNor.ScreenFacade\">"
 			+ "<testScreen type=\"TorroNor.ScreenSuperclass\"><grp type=\"ScreenTestGroup\"/></testScreen>"
 			+ "</screenFacade></facades>");
-		load("<events><T>"
+		LoadXml("<events><T>"
 			+ "<show><do target=\"facades.screenFacade\" event=\"showScreen\" screen=\"testScreen\"/></show>"
 			+ "<hide><do target=\"facades.screenFacade\" event=\"hideScreen\" screen=\"testScreen\"/></hide>"
 			+ "</T></events>");
@@ -88,12 +78,12 @@ public class ScreenTests
 
 	private CutSceneFacade loadCutScene(ScreenTestRecorder recorder)
 	{
-		load("<facades><cutSceneFacade type=\"CutSceneFacade\" update=\"update\"><intro>"
+		LoadXml("<facades><cutSceneFacade type=\"CutSceneFacade\" update=\"update\"><intro>"
 			+ "<clip type=\"Clip\" time=\"0\" event=\"T.first\"/>"
 			+ "<clip type=\"Clip\" time=\"1\" event=\"T.second\"/>"
 			+ "<clip type=\"Clip\" time=\"2\" event=\"T.third\" mandatory=\"true\"/>"
 			+ "</intro></cutSceneFacade></facades>");
-		load("<events><T>"
+		LoadXml("<events><T>"
 			+ "<first><do target=\"recorder\" event=\"first\"/></first>"
 			+ "<second><do target=\"recorder\" event=\"second\"/></second>"
 			+ "<third><do target=\"recorder\" event=\"third\"/></third>"
@@ -126,7 +116,7 @@ public class ScreenTests
 	{
 		ScreenTestRecorder recorder = (ScreenTestRecorder)TreeItem.createTreeItem("recorder", typeof(ScreenTestRecorder));
 		CutSceneFacade cut = loadCutScene(recorder);
-		load("<events><T><skip><do target=\"facades.cutSceneFacade\" event=\"skip\"/></skip></T></events>");
+		LoadXml("<events><T><skip><do target=\"facades.cutSceneFacade\" event=\"skip\"/></skip></T></events>");
 		cut.Play("intro");
 
 		FacadeManager.Instance.dispatchEvent("T.skip");
