@@ -18,10 +18,14 @@ public class FreestyleTests : GameTest
 
 	static CarouselFacade Carousel { get { return Facades<CarouselFacade>.Instance; } }
 
+	/// <summary>What the girl in the room wears.</summary>
 	static AvatarItem Worn { get { return GameObject.Find("Girl").GetComponent<GameItem_Girl>().avatar; } }
 
 	static bool Showing(string screen) { return Facades<ScreenFacade>.Instance.isShowing(screen); }
 
+	static string Highlighted { get { return Carousel.currentHighlightedItem().getId(); } }
+
+	/// <summary>The mouse goes over the point, then clicks there, as a player's does.</summary>
 	static void Press(Vector2 point, int frames)
 	{
 		Engine.MoveMouse(point.x, point.y);
@@ -39,10 +43,10 @@ public class FreestyleTests : GameTest
 		return new Vector2((p.x / p.z / tan * Screen.height / Screen.width + 1) * Screen.width / 2, (1 - p.y / p.z / tan) * Screen.height / 2);
 	}
 
-	/// <summary>The colour bar's button i (0-9) once the bar has slid in.</summary>
+	/// <summary>The dress-up colour bar's button i (0-9), the bar centred at the bottom.</summary>
 	static Vector2 Colour(int i)
 	{
-		return new Vector2(323 + 11.5f + (i % 5) * 72 + 34, 648 + (i < 5 ? 10 : 56) + 20);
+		return new Vector2(Screen.width / 2 - 189 + 11.5f + (i % 5) * 72 + 34, Screen.height - 120 + (i < 5 ? 10 : 56) + 20);
 	}
 
 	/// <summary>Boots to the main menu with that balance and presses the freestyle button.</summary>
@@ -52,67 +56,96 @@ public class FreestyleTests : GameTest
 		BootWithService(Levels.Build);
 		Assert.True(GameSetup.RunUntilMainScreen());
 		Press(Back, 120);
-	}
-
-	static void L(string s) { Engine.Log.Add("=== " + s); }
-
-	static string State()
-	{
-		string v = "";
-		foreach (string sn in new[] { "mainScreen", "bedroomScreen", "dressUpScreen", "compareScreen" }) if (Showing(sn)) v += sn + " ";
-		return v + Scene.GameMode + " score " + Scene.Score + " bal " + LegoAPI.Instance.currentBalance + " top " + Worn.Top.mesh.name + " hair " + Worn.Hair.mesh.name + " saved top " + Scene.SavedPlayer.Top.mesh.name + " sel " + Scene.IsSelectingClothes + " walk " + Scene.IsWalkingToItem;
+		Assert.True(Showing("bedroomScreen"));
+		Assert.Equal("freestyle", Scene.GameMode);
+		Assert.Equal(balance, Scene.Score);
 	}
 
 	[Fact]
-	public void Scratch()
+	public void FreestyleDressesBuysTakesThePictureAndSaves()
 	{
-		try {
 		PlayFreestyle(150);
-		L("in room " + State());
-		Press(Spot("itemTop"), 150);
-		ApparelItem it = Carousel.currentHighlightedItem();
-		L("dressUp " + State() + " " + it.getId() + " owned " + it.IsOwned);
+
+		// The top's carousel: the worn top01 is owned, top03 is locked, top02 costs 50.
+		Press(Spot("itemTop"), 90);
+		Assert.True(Showing("dressUpScreen"));
+		Assert.Equal("top01", Highlighted);
+		Press(Right, 60);
+		Assert.Equal("top03", Highlighted);
+		Press(Submit, 30);
+		Assert.True(Showing("dressUpScreen"));
 		Press(Left, 60);
-		it = Carousel.currentHighlightedItem();
-		L("left " + State() + " " + it.getId() + " owned " + it.IsOwned + " money " + it.MoneyValue + " locked " + it.IsLocked);
+		Press(Left, 60);
+		Assert.Equal("top02", Highlighted);
 		Press(Colour(3), 30);
-		L("colour " + Worn.Top.Color + " pal " + Carousel.CurrentPalette.getColor(3));
-		Press(Submit, 60);
-		L("confirm " + State());
-		foreach (string part in new[] { "itemBottom", "itemShoes" }) { Press(Spot(part), 150); L(part + State()); Press(Submit, 60); L("conf " + State()); }
-		Press(Spot("itemHair"), 150);
-		L("hair " + State());
+		Assert.Equal(Carousel.CurrentPalette.getColor(3), Worn.Top.Color);
+		Press(Submit, 30);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.Equal(100, Scene.Score);
+		Assert.Equal(100, LegoAPI.Instance.currentBalance);
+		Assert.Equal("T_02", Scene.SavedPlayer.Top.mesh.name);
+
+		// Submit shows once every item was visited; the hair tried on is given back.
+		Press(Spot("itemBottom"), 90);
+		Press(Submit, 30);
+		Press(Spot("itemShoes"), 90);
+		Press(Submit, 30);
+		Press(Spot("itemHair"), 90);
 		Press(Left, 60);
-		L("hair left " + State());
-		Press(Back, 60);
-		L("hair back " + State() + " all " + Scene.HasSelectedAllClothes);
-		Press(Spot("Girl"), 60);
-		L("girl " + State() + " mirror " + Scene.IsMirrorMode);
+		Assert.Equal("H_02", Worn.Hair.mesh.name);
+		Press(Back, 30);
+		Assert.Equal("H_01", Worn.Hair.mesh.name);
+
+		// The mirror: hair, eyes and skin take colours from the bar.
+		Press(Spot("Girl"), 30);
 		Press(Hair, 60);
-		L("mirror hair " + State());
 		Press(Colour(6), 30);
-		L("hair colour " + Worn.Hair.Color);
-		Press(Submit, 60);
-		L("hair conf " + State() + " mirror " + Scene.IsMirrorMode);
-		Press(Eyes, 60);
-		L("eyes " + State());
+		Press(Submit, 30);
+		Press(Eyes, 30);
 		Press(Colour(5), 30);
-		L("eyes colour " + Worn.faceColors[0]);
-		Press(Submit, 60);
-		L("eyes conf " + State());
-		Press(Skin, 60);
+		Press(Submit, 30);
+		Press(Skin, 30);
 		Press(Colour(7), 30);
-		L("skin colour " + Worn.skinColor);
-		Press(Submit, 60);
-		L("skin conf " + State());
-		Press(Back, 60);
-		L("mirror back " + State());
-		Press(Submit, 60);
-		L("submit " + State() + " img " + Scene.SavedPlayer.avatarImage.Length + " " + Scene.loggedInState);
-		Press(Back, 200);
-		L("back " + State() + Application.loadedLevelName + " " + Scene.loggedInState);
-		} finally {
-		System.IO.File.WriteAllLines("/tmp/free/log.txt", Engine.Log);
-		}
+		Press(Submit, 30);
+		Press(Back, 30);
+		AvatarItem saved = Scene.SavedPlayer;
+		Assert.Equal(Carousel.ColorPalettes[0].getColor(6), saved.Hair.Color);
+		Assert.Equal(Carousel.EyePalette.getColor(5), saved.faceColors[0]);
+		Assert.Equal(Carousel.SkinPalette.getColor(7), saved.skinColor);
+
+		Press(Submit, 30);
+		Assert.Equal("++++++  SUCCESS AVATAR IMAGE SAVE", Scene.loggedInState);
+		Assert.NotEmpty(Convert.FromBase64String(Scene.SavedPlayer.avatarImage));
+
+		Press(Back, 120);
+		Assert.Equal("FrontGarden", Application.loadedLevelName);
+		Assert.True(Showing("mainScreen"));
+		LegoAPI.Instance.LoadGame(true, null, null);
+		LegoAPI.Instance.LoadGame(false, null, null);
+		Frames(1);
+		Assert.Contains("meshTop02", LegoAPI.Instance.xmlStringLoaded);
+		Assert.Contains("<tops>top01,top02</tops>", LegoAPI.Instance.xmlStringGameLoaded);
+	}
+
+	[Fact]
+	public void APieceDearerThanTheScoreIsNotBoughtAndBackPutsTheSavedOneOn()
+	{
+		PlayFreestyle(40);
+		Press(Spot("itemTop"), 90);
+		Press(Left, 60);
+		Press(Colour(7), 30);
+		Assert.Equal("T_02", Worn.Top.mesh.name);
+		Assert.Equal(Carousel.CurrentPalette.getColor(7), Worn.Top.Color);
+
+		Press(Submit, 30);
+		Assert.True(Showing("dressUpScreen"));
+		Assert.False(Carousel.currentHighlightedItem().IsOwned);
+		Assert.Equal(40, Scene.Score);
+		Assert.Equal(40, LegoAPI.Instance.currentBalance);
+
+		Press(Back, 30);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.Equal("T_01", Worn.Top.mesh.name);
+		Assert.Equal(new Color(1, 1, 1), Worn.Top.Color);
 	}
 }

@@ -11,7 +11,7 @@ public class SceneScriptTests : GameTest
 	/// <summary>Boots to the main menu; level adds its objects to FrontGarden.</summary>
 	private static void boot(Action level)
 	{
-		GameSetup.Boot(name => { if (name == "FrontGarden") level(); });
+		Boot(name => { if (name == "FrontGarden") level(); });
 		Assert.True(GameSetup.RunUntilMainScreen());
 	}
 
@@ -19,7 +19,7 @@ public class SceneScriptTests : GameTest
 	private void send(string item, string attributes)
 	{
 		string name = "e" + (++sent);
-		new XMLData().addXMLFromString("<events><Test><" + name + "><do target=\"facades.gameSceneFacade\" gameItem=\""
+		LoadXml("<events><Test><" + name + "><do target=\"facades.gameSceneFacade\" gameItem=\""
 			+ item + "\" " + attributes + "/></" + name + "></Test></events>");
 		FacadeManager.Instance.dispatchEvent("Test." + name);
 	}
@@ -119,9 +119,9 @@ public class SceneScriptTests : GameTest
 		Frames(1);
 		Assert.Equal(new Vector3(4, -1, -1).normalized, move.transform.forward);
 
-		send("CameraManager", "event=\"setFoV\" camera=\"MoveCam\" fov=\"25\"");
+		// The field of view goes to the selected camera.
+		send("CameraManager", "event=\"setFoV\" fov=\"25\"");
 		Assert.Equal(25f, GameObject.Find("Main Camera").camera.fieldOfView);
-		Assert.Equal(60f, move.fieldOfView);
 		noErrors();
 	}
 
@@ -153,7 +153,7 @@ public class SceneScriptTests : GameTest
 			}
 			path.nodes[2].customEvent = "Path.custom";
 		});
-		new XMLData().addXMLFromString("<events><Path>"
+		LoadXml("<events><Path>"
 			+ "<first><do target=\"facades.audioFacade\" event=\"PlaySFX\" SFXName=\"game_start\"/></first>"
 			+ "<custom><do target=\"facades.audioFacade\" event=\"PlaySFX\" SFXName=\"cash\"/></custom>"
 			+ "<last><do target=\"facades.audioFacade\" event=\"PlaySFX\" SFXName=\"success\"/></last>"

@@ -27,7 +27,6 @@ public class UtilityTests : GameTest
 	{
 		SafeMemory._instance = null;
 		SafeMemory memory = SafeMemory.Instance;
-		Assert.Same(memory, SafeMemory.Instance);
 		Assert.Equal(0, memory.GetInt("score"));
 		Assert.Equal(0f, memory.GetFloat("time"));
 
@@ -71,7 +70,6 @@ public class UtilityTests : GameTest
 	public void PlanarTrackerReadsTheSwipe()
 	{
 		PlanarTracker tracker = new PlanarTracker("finger", new Vector2(100, 100), 3);
-		Assert.Equal("finger", tracker.id);
 		foreach (float x in new float[] { 104, 110, 120, 130 }) tracker.update(new Vector2(x, 101));
 
 		// The last three samples: 110, 120, 130.

@@ -325,6 +325,7 @@ public class BedroomScreen : FriendsScreen
 				} else {
 					playTransitionSound();
 					dispatchEvent("Bedroom.freeStyleFinish");
+					break;
 				}
 				hideHud();
 				break;
@@ -346,7 +347,9 @@ public class BedroomScreen : FriendsScreen
 						isHairMenu = false;
 						gameSceneFacade.IsSelectingClothes = false;
 						
+						hideHud();
 						dispatchEvent("Bedroom.endGirlSelect");
+						break;
 					} else {
 						playTransitionSound();
 						

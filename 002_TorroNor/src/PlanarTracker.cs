@@ -73,7 +73,7 @@ namespace TorroNor
 
 		static Vector2 calculateMostProminantDirection(Vector2 direction, float threshold)
 		{
-			if(Mathf.Abs(direction.x - direction.y) <= threshold)
+			if(Mathf.Abs(Mathf.Abs(direction.x) - Mathf.Abs(direction.y)) <= threshold)
 			{
 				return new Vector2(0 , 0);
 			}
