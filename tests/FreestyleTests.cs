@@ -74,6 +74,7 @@ public class FreestyleTests : GameTest
 		Assert.Equal("top03", Highlighted);
 		Press(Submit, 30);
 		Assert.True(Showing("dressUpScreen"));
+		Assert.Equal(150, Scene.Score);
 		Press(Left, 60);
 		Press(Left, 60);
 		Assert.Equal("top02", Highlighted);
@@ -98,6 +99,7 @@ public class FreestyleTests : GameTest
 
 		// The mirror: hair, eyes and skin take colours from the bar.
 		Press(Spot("Girl"), 30);
+		Assert.True(Scene.IsMirrorMode);
 		Press(Hair, 60);
 		Press(Colour(6), 30);
 		Press(Submit, 30);
