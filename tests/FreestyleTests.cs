@@ -14,34 +14,12 @@ public class FreestyleTests : GameTest
 	static readonly Vector2 Back = new Vector2(76, 702), Submit = new Vector2(947, 702), Left = new Vector2(70, 384),
 		Right = new Vector2(954, 384), Hair = new Vector2(403, 708), Eyes = new Vector2(512, 708), Skin = new Vector2(620, 708);
 
-	static FriendsGameSceneFacade Scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }
-
 	static CarouselFacade Carousel { get { return Facades<CarouselFacade>.Instance; } }
 
 	/// <summary>What the girl in the room wears.</summary>
 	static AvatarItem Worn { get { return GameObject.Find("Girl").GetComponent<GameItem_Girl>().avatar; } }
 
-	static bool Showing(string screen) { return Facades<ScreenFacade>.Instance.isShowing(screen); }
-
 	static string Highlighted { get { return Carousel.currentHighlightedItem().getId(); } }
-
-	/// <summary>The mouse goes over the point, then clicks there, as a player's does.</summary>
-	static void Press(Vector2 point, int frames)
-	{
-		Engine.MoveMouse(point.x, point.y);
-		Frames(1);
-		Engine.Click(point.x, point.y);
-		Frames(frames);
-	}
-
-	/// <summary>Where the room's camera sees the named object (GUI coordinates).</summary>
-	static Vector2 Spot(string name)
-	{
-		Camera cam = Scene.CameraManager.GetSelectedCamera();
-		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (GameObject.Find(name).transform.position - cam.transform.position);
-		float tan = (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2);
-		return new Vector2((p.x / p.z / tan * Screen.height / Screen.width + 1) * Screen.width / 2, (1 - p.y / p.z / tan) * Screen.height / 2);
-	}
 
 	/// <summary>The dress-up colour bar's button i (0-9), the bar centred at the bottom.</summary>
 	static Vector2 Colour(int i)

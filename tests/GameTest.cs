@@ -72,4 +72,26 @@ public abstract class GameTest : IDisposable
 			Engine.Frame(1f / 60);
 		}
 	}
+
+	protected static FriendsGameSceneFacade Scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }
+
+	protected static bool Showing(string screen) { return Facades<ScreenFacade>.Instance.isShowing(screen); }
+
+	/// <summary>The mouse goes over the point, then clicks there, as a player's does.</summary>
+	protected static void Press(Vector2 point, int frames)
+	{
+		Engine.MoveMouse(point.x, point.y);
+		Frames(1);
+		Engine.Click(point.x, point.y);
+		Frames(frames);
+	}
+
+	/// <summary>Where the camera the game raycasts from sees the named object (GUI coordinates).</summary>
+	protected static Vector2 Spot(string name)
+	{
+		Camera cam = Scene.CameraManager.GetSelectedCamera();
+		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (GameObject.Find(name).transform.position - cam.transform.position);
+		float tan = (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2);
+		return new Vector2((p.x / p.z / tan * Screen.height / Screen.width + 1) * Screen.width / 2, (1 - p.y / p.z / tan) * Screen.height / 2);
+	}
 }

@@ -16,7 +16,6 @@ public class MenuTests : GameTest
 		codeYes = new Vector2(527, 360), codeNo = new Vector2(163, 360);
 	const string logoUrl = "http://localhost/home/";
 
-	static FriendsGameSceneFacade scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }
 	static ScreenFacade screens { get { return Facades<ScreenFacade>.Instance; } }
 
 	/// <summary>Boots to the menu with the account service; hostXml is one more config file of the host.</summary>
@@ -32,15 +31,6 @@ public class MenuTests : GameTest
 	{
 		Engine.Click(p.x, p.y);
 		Frames(30);
-	}
-
-	/// <summary>The GUI point of a garden object, seen from the selected camera.</summary>
-	static Vector2 PointAt(string name)
-	{
-		Camera cam = scene.CameraManager.GetSelectedCamera();
-		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (GameObject.Find(name).transform.position - cam.transform.position);
-		float tan = (float)Math.Tan(cam.fieldOfView * Math.PI / 360), w = Screen.width, h = Screen.height;
-		return new Vector2((p.x / p.z / tan * h / w + 1) / 2 * w, h - (p.y / p.z / tan + 1) / 2 * h);
 	}
 
 	void Save(string key, string xml)
@@ -83,7 +73,7 @@ public class MenuTests : GameTest
 		Assert.True(screens.isShowing("mainScreen"));
 		Assert.Contains("game_start", Engine.Played);
 		Frames(150);
-		Assert.Equal("bedroom", scene.GameMode);
+		Assert.Equal("bedroom", Scene.GameMode);
 	}
 
 	[Fact]
@@ -146,8 +136,8 @@ public class MenuTests : GameTest
 		Assert.True(GameSetup.RunUntilMainScreen());
 		Assert.InRange(Engine.Log.IndexOf("Event: MainScreen.started"), Engine.Log.IndexOf("PREFIX CameraManager"), int.MaxValue);
 		Assert.False(Field<bool>(screens["mainScreen"], "doDisplayLogo"));
-		Assert.Equal(250, scene.Score);
-		Assert.Equal("H_02", scene.SavedPlayer.Hair.mesh.name);
+		Assert.Equal(250, Scene.Score);
+		Assert.Equal("H_02", Scene.SavedPlayer.Hair.mesh.name);
 		Assert.True(Item("hairs", "hair02").IsOwned);
 
 		Click(play);
@@ -183,16 +173,16 @@ public class MenuTests : GameTest
 	public void BonusItemClickMayPayTheBonusWithTheScorePulse()
 	{
 		Menu(true, 100);
-		GameItem glow = scene.getGameItemReference("Glow_bonus").Value.GameItem;
+		GameItem glow = Scene.getGameItemReference("Glow_bonus").Value.GameItem;
 		// One click in 20 pays; the engine's random numbers start from the same seed in every test.
 		for (int i = 0; i < 40 && !Engine.Log.Contains("Event: CommonGame.bonus"); i++)
 		{
 			for (int k = 0; k < 10; k++) Engine.Frame(0.25f);
-			Vector2 p = PointAt("Flowers");
+			Vector2 p = Spot("Flowers");
 			Engine.Click(p.x, p.y);
 			Frames(1);
 		}
-		Assert.Equal(110, scene.Score);
+		Assert.Equal(110, Scene.Score);
 		Assert.True(Field<bool>(screens["mainScreen"], "doShowScoreEffect"));
 		Assert.True(glow.particleEmitter.emit);
 		Assert.Contains("cash", Engine.Played);
@@ -207,7 +197,7 @@ public class MenuTests : GameTest
 	public void WheelClickSpinsTheWheel()
 	{
 		Menu(false);
-		Vector2 p = PointAt("Wheel");
+		Vector2 p = Spot("Wheel");
 		Engine.Click(p.x, p.y);
 		Frames(5);
 		Assert.NotEqual(0f, GameObject.Find("WheelSpinner").transform.eulerAngles.x);
@@ -222,7 +212,7 @@ public class MenuTests : GameTest
 		Menu(false);
 		foreach (string item in new[] { "Flowers", "Wheel", "Girl" })
 		{
-			Vector2 p = PointAt(item);
+			Vector2 p = Spot(item);
 			Engine.MoveMouse(p.x, p.y);
 			Frames(1);
 			Engine.MoveMouse(512, 50);

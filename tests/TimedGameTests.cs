@@ -15,29 +15,7 @@ public class TimedGameTests : GameTest
 	static readonly Vector2 Submit = new Vector2(947, 702), Back = new Vector2(76, 702), Hint = new Vector2(73, 77), Right = new Vector2(954, 384);
 	static readonly string[] Parts = { "Hair", "Top", "Bottom", "Shoes" };
 
-	static FriendsGameSceneFacade Scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }
-
-	static bool Showing(string screen) { return Facades<ScreenFacade>.Instance.isShowing(screen); }
-
 	static GameItem_Girl Girl(string name) { return GameObject.Find(name).GetComponent<GameItem_Girl>(); }
-
-	/// <summary>The mouse goes over the point, then clicks there, as a player's does.</summary>
-	static void Press(Vector2 point, int frames)
-	{
-		Engine.MoveMouse(point.x, point.y);
-		Frames(1);
-		Engine.Click(point.x, point.y);
-		Frames(frames);
-	}
-
-	/// <summary>Where the camera the game raycasts from sees the named object (GUI coordinates).</summary>
-	static Vector2 Spot(string name)
-	{
-		Camera cam = Scene.CameraManager.GetSelectedCamera();
-		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (GameObject.Find(name).transform.position - cam.transform.position);
-		float tan = (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2);
-		return new Vector2((p.x / p.z / tan * Screen.height / Screen.width + 1) * Screen.width / 2, (1 - p.y / p.z / tan) * Screen.height / 2);
-	}
 
 	/// <summary>The text a button of the compare screen shows.</summary>
 	static string Label(string button)
