@@ -92,20 +92,20 @@ public class MenuTests : GameTest
 		Menu(true);
 		Click(unlockCode);
 		Assert.True(screens.isShowing("unlockCodeScreen"));
-		Enter("friends");
+		Enter("sparkle");
 		Assert.Equal(Text("codeGood"), Answer());
 		Assert.True(Item("hairs", "hair03").IsOwned && Item("shoes", "shoes03").IsOwned);
 
 		Click(codeYes);
 		Assert.True(screens.isShowing("mainScreen"));
-		Assert.Contains("hair03", new WWW("http://127.0.0.1:" + port + "/load?key=friendsDressUp").text);
+		Assert.Contains("hair03", new WWW("http://127.0.0.1:" + port + "/load?key=dressUpSave").text);
 	}
 
 	[Fact]
 	public void UnlockCodeTellsEmptyAndWrongCodesFromAUsedOne()
 	{
 		StartService(true);
-		Save("friendsDressUp", "<save><carouselItemsOwned><hairs>hair03</hairs><tops></tops><bottoms></bottoms><shoes></shoes></carouselItemsOwned></save>");
+		Save("dressUpSave", "<save><carouselItemsOwned><hairs>hair03</hairs><tops></tops><bottoms></bottoms><shoes></shoes></carouselItemsOwned></save>");
 		BootWithService(Levels.Build);
 		Assert.True(GameSetup.RunUntilMainScreen());
 		Click(unlockCode);
@@ -115,7 +115,7 @@ public class MenuTests : GameTest
 		Enter("wrong");
 		Assert.Equal(Text("invalidCode"), Answer());
 		Click(codeNo);
-		Enter("\b\b\b\b\bFriends");
+		Enter("\b\b\b\b\bSparkle");
 		Assert.Equal(Text("codeInUse"), Answer());
 
 		Click(codeNo);
@@ -131,8 +131,8 @@ public class MenuTests : GameTest
 		for (int i = 0; i < 60 && Facades<AvatarFacade>.Instance == null; i++) Frames(1);
 		Assert.False(GameSetup.MainScreenVisible);
 		Assert.True(Field<bool>(screens["mainScreen"], "doDisplayLogo"));
-		Save("friendsCommon", "<save>" + Facades<AvatarFacade>.Instance["Stephanie"].saveString() + "</save>");
-		Save("friendsDressUp", "<save><carouselItemsOwned><hairs>hair02</hairs><tops></tops><bottoms></bottoms><shoes></shoes></carouselItemsOwned></save>");
+		Save("commonSave", "<save>" + Facades<AvatarFacade>.Instance["Stephanie"].saveString() + "</save>");
+		Save("dressUpSave", "<save><carouselItemsOwned><hairs>hair02</hairs><tops></tops><bottoms></bottoms><shoes></shoes></carouselItemsOwned></save>");
 		Assert.True(GameSetup.RunUntilMainScreen());
 		Assert.InRange(Engine.Log.IndexOf("Event: MainScreen.started"), Engine.Log.IndexOf("PREFIX CameraManager"), int.MaxValue);
 		Assert.False(Field<bool>(screens["mainScreen"], "doDisplayLogo"));

@@ -99,8 +99,8 @@ public class TimedGameTests : GameTest
 		Assert.Equal("FrontGarden", Application.loadedLevelName);
 		Assert.True(Showing("mainScreen"));
 		string service = "http://127.0.0.1:" + port + "/load?key=";
-		Assert.Contains("<avatarName>Default</avatarName>", new WWW(service + "friendsCommon").text);
-		Assert.Contains("<carouselItemsOwned>", new WWW(service + "friendsDressUp").text);
+		Assert.Contains("<avatarName>Default</avatarName>", new WWW(service + "commonSave").text);
+		Assert.Contains("<carouselItemsOwned>", new WWW(service + "dressUpSave").text);
 
 		// The next game, with the next friend, offers no submit before the clothes are chosen.
 		Press(Submit, 400);

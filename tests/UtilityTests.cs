@@ -113,9 +113,9 @@ public class UtilityTests : GameTest
 	[Fact]
 	public void LufSettingsApplyOnlyWithConfig()
 	{
-		new LUFSettings(TreeItem.createTreeItem("commonGame"), "friendsCommon").apply();
+		new LUFSettings(TreeItem.createTreeItem("commonGame"), "commonSave").apply();
 		Assert.Equal(new[] { "LUF APPLY" }, Engine.Log);
-		new LUFSettings(null, "friendsCommon").apply();
+		new LUFSettings(null, "commonSave").apply();
 		Assert.Equal(" LUF SETTINGS - configParams == null", Engine.Log[1]);
 	}
 }

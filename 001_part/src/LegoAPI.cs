@@ -113,9 +113,9 @@ public class LegoAPI : TreeItem
         if (serviceUrl != null) return;
 
         serviceUrl = setValueIfAttributeExists(this, "http://127.0.0.1:8085/", "serviceUrl");
-        commonGameSettings = new LUFSettings(getItem("commonGame"), setValueIfAttributeExists(this, "friendsCommon", "commonGame.key"));
-        dressUpGameSettings = new LUFSettings(getItem("dressUpGame"), setValueIfAttributeExists(this, "friendsDressUp", "dressUpGame.key"));
-        avatarImageSettings = new LUFSettings(getItem("avatarImage"), setValueIfAttributeExists(this, "friendsAvatarImage", "avatarImage.key"));
+        commonGameSettings = new LUFSettings(getItem("commonGame"), setValueIfAttributeExists(this, "commonSave", "commonGame.key"));
+        dressUpGameSettings = new LUFSettings(getItem("dressUpGame"), setValueIfAttributeExists(this, "dressUpSave", "dressUpGame.key"));
+        avatarImageSettings = new LUFSettings(getItem("avatarImage"), setValueIfAttributeExists(this, "avatarImageSave", "avatarImage.key"));
     }
 
     /// <summary>
