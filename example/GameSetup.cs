@@ -49,7 +49,7 @@ public static class GameSetup
 		Engine.SetScreen(1024, 768);
 		Application.dataPath = folder;
 		Application.isWebPlayer = true;
-		Application.srcValue = "http://localhost/friends/index.html";
+		Application.srcValue = "http://localhost/game/index.html";
 
 		Engine.LevelLoading = delegate(string level)
 		{

@@ -58,6 +58,7 @@ public class FreestyleTests : GameTest
 		Assert.Equal("top02", Highlighted);
 		Press(Colour(3), 30);
 		Assert.Equal(Carousel.CurrentPalette.getColor(3), Worn.Top.Color);
+		Assert.Equal(Worn.Top.Color, GameObject.Find("Girl").transform.Find("T_02").GetComponent<Renderer>().material.GetColor("_ClothingColor"));
 		Press(Submit, 30);
 		Assert.True(Showing("bedroomScreen"));
 		Assert.Equal(100, Scene.Score);

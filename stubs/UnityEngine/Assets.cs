@@ -54,12 +54,10 @@ namespace UnityEngine
 			shader = source.shader;
 			colors = new Dictionary<string, Color>(source.colors);
 		}
-
-		internal override Object Copy() { Material m = new Material(this); m.owner = null; return m; }
 	}
 
 	public enum TextureFormat { ARGB32 = 5, RGB24 = 3 }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Repeat }
 
 	public class Texture : Object
 	{
@@ -83,16 +81,11 @@ namespace UnityEngine
 			for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color(1, 1, 1, 1);
 		}
 
-		/// <summary>Coordinates outside the texture wrap around or clamp, as wrapMode says.</summary>
+		/// <summary>Coordinates outside the texture wrap around.</summary>
 		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
 
 		int Index(int x, int y)
 		{
-			if (wrapMode == TextureWrapMode.Clamp)
-			{
-				x = Math.Max(0, Math.Min(width - 1, x));
-				y = Math.Max(0, Math.Min(height - 1, y));
-			}
 			return (((y % height) + height) % height) * width + ((x % width) + width) % width;
 		}
 
@@ -206,8 +199,6 @@ namespace UnityEngine
 	{
 		public AudioClip() { }
 		public AudioClip(string name) { this.name = name; }
-
-		public float length;
 	}
 
 	public sealed class Font : Object { }

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public RenderTexture targetTexture;
 
 		/// <summary>Old name of fieldOfView.</summary>
-		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+		public float fov { set { fieldOfView = value; } }
 
 		/// <summary>Nothing is drawn.</summary>
 		public void Render() { }
@@ -33,7 +33,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material[] shared = new Material[1];
 
 		/// <summary>The renderer's own copies of its materials, made on first read; an empty slot
@@ -67,7 +66,6 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length = 1f;
-		public WrapMode wrapMode = WrapMode.Default;
 	}
 
 	public sealed class AnimationState
@@ -76,16 +74,12 @@ namespace UnityEngine
 		public string name;
 		public int layer;
 		public float time;
-		public float speed = 1f;
 		public bool enabled;
 		public WrapMode wrapMode;
-
-		public float length { get { return clip.length; } }
 
 		public float normalizedTime
 		{
 			get { return clip.length > 0 ? time / clip.length : 1f; }
-			set { time = value * clip.length; }
 		}
 	}
 
@@ -95,7 +89,6 @@ namespace UnityEngine
 		internal List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public WrapMode wrapMode = WrapMode.Default;
 
 		public AnimationState this[string name]
 		{
@@ -108,7 +101,6 @@ namespace UnityEngine
 			AnimationState state = new AnimationState();
 			state.clip = clip;
 			state.name = newName;
-			state.wrapMode = clip.wrapMode == WrapMode.Default ? wrapMode : clip.wrapMode;
 			states.Add(state);
 			if (this.clip == null) this.clip = clip;
 		}
@@ -160,14 +152,13 @@ namespace UnityEngine
 			foreach (AnimationState s in states)
 			{
 				if (!s.enabled) continue;
-				s.time += deltaTime * s.speed;
-				WrapMode mode = s.wrapMode == WrapMode.Default ? WrapMode.Once : s.wrapMode;
-				if (mode == WrapMode.Once && s.time >= s.length) { s.enabled = false; s.time = 0; }
+				s.time += deltaTime;
+				if (s.time >= s.clip.length) { s.enabled = false; s.time = 0; }
 			}
 		}
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { ClampForever = 8 }
 
 	public sealed class ParticleEmitter : Component
 	{
@@ -199,48 +190,22 @@ namespace UnityEngine
 		{
 			if (clip != null) Engine.Played.Add(clip.name);
 		}
-
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 	}
 
-	/// <summary>A collider is a sphere around the object, or a box when its size is set.</summary>
+	/// <summary>A collider is a sphere around the object.</summary>
 	public class Collider : Component
 	{
-		public bool enabled = true;
-		public Vector3 center;
 		public float radius = 0.5f;
-		public Vector3 size;
 
 		internal bool Hit(Ray ray, out float distance)
 		{
-			Vector3 c = transform.TransformPoint(center);
 			distance = 0;
-			if (size == Vector3.zero)
-			{
-				float r = radius;
-				Vector3 oc = ray.origin - c;
-				float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
-				if (disc < 0) return false;
-				float sq = (float)Math.Sqrt(disc);
-				distance = -b - sq >= 0 ? -b - sq : -b + sq;
-				return distance >= 0;
-			}
-			// the box is turned with the object: test the ray in its local space
-			Quaternion inv = Quaternion.Inverse(transform.rotation);
-			Vector3 o = inv * (ray.origin - c), d = inv * ray.direction;
-			Vector3 half = size / 2;
-			float near = float.NegativeInfinity, far = float.PositiveInfinity;
-			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z) };
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(ds[i]) < 1e-9f) { if (Math.Abs(os[i]) > hs[i]) return false; continue; }
-				float t1 = (-hs[i] - os[i]) / ds[i], t2 = (hs[i] - os[i]) / ds[i];
-				near = Math.Max(near, Math.Min(t1, t2));
-				far = Math.Min(far, Math.Max(t1, t2));
-			}
-			if (near > far || far < 0) return false;
-			distance = near >= 0 ? near : far;
-			return true;
+			Vector3 oc = ray.origin - transform.position;
+			float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - radius * radius, disc = b * b - q;
+			if (disc < 0) return false;
+			float sq = (float)Math.Sqrt(disc);
+			distance = -b - sq >= 0 ? -b - sq : -b + sq;
+			return distance >= 0;
 		}
 	}
 
@@ -251,7 +216,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>The nearest enabled collider of an active object on the ray.</summary>
+		/// <summary>The nearest collider of an active object on the ray.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
@@ -259,7 +224,7 @@ namespace UnityEngine
 			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				float d;
-				if (c.enabled && c.Hit(ray, out d) && d < best)
+				if (c.Hit(ray, out d) && d < best)
 				{
 					best = d;
 					hitInfo.collider = c;

@@ -32,7 +32,6 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			Time.deltaTime = deltaTime * Time.timeScale;
-			Time.time += Time.deltaTime;
 			if (pendingLevel != null) LoadLevel();
 
 			foreach (MonoBehaviour b in Behaviours())
@@ -123,8 +122,6 @@ namespace UnityEngine
 			Input.clickPending = true;
 		}
 
-		public static void HoldMouse(bool down) { Input.mouseHeld = down; }
-
 		/// <summary>The key goes down and up in the next frame. Backspace also types '\b'.</summary>
 		public static void PressKey(KeyCode key)
 		{
@@ -157,12 +154,12 @@ namespace UnityEngine
 			Log.Clear();
 			OpenedUrls.Clear();
 			Played.Clear();
-			Time.deltaTime = Time.time = 0;
+			Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Time.frameCount = 0;
 			SetScreen(800, 600);
 			Input.guiMouse = Vector2.zero;
-			Input.clickPending = Input.mouseHeld = false;
+			Input.clickPending = false;
 			Input.keys.Clear();
 			Input.inputString = "";
 			Application.loadedLevelName = Application.dataPath = Application.srcValue = "";
@@ -179,7 +176,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime;
 		public static float timeScale = 1f;
-		public static float time;
 		public static int frameCount;
 	}
 
@@ -192,7 +188,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static Vector2 guiMouse;
-		internal static bool clickPending, mouseHeld;
+		internal static bool clickPending;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
 		/// <summary>Pixels from the bottom left of the screen.</summary>
@@ -200,18 +196,17 @@ namespace UnityEngine
 
 		public static string inputString { get; internal set; } = "";
 
-		public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || clickPending); }
+		public static bool GetMouseButton(int button) { return button == 0 && clickPending; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
 	}
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, Delete,
-		UpArrow, DownArrow, RightArrow, LeftArrow,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+		Backspace,
+		RightArrow, LeftArrow,
+		Keypad1, Keypad2, Keypad3,
+		B, H, N
 	}
 
 	public static class Application

@@ -5,14 +5,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft }
 	public enum TextAlignment { Left, Center, Right }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum ScaleMode { StretchToFill }
+	public enum FontStyle { }
 
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int bottom;
 	}
 
 	public class GUIStyleState
@@ -27,14 +27,11 @@ namespace UnityEngine
 		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyleState hover = new GUIStyleState();
 		public GUIStyleState active = new GUIStyleState();
-		public GUIStyleState focused = new GUIStyleState();
 		public Font font;
 		public FontStyle fontStyle;
-		public int fontSize;
 		public TextAnchor alignment;
 		public bool wordWrap;
 		public RectOffset padding = new RectOffset();
-		public RectOffset margin = new RectOffset();
 
 		public GUIStyle() { }
 
@@ -44,14 +41,11 @@ namespace UnityEngine
 			normal = Copy(other.normal);
 			hover = Copy(other.hover);
 			active = Copy(other.active);
-			focused = Copy(other.focused);
 			font = other.font;
 			fontStyle = other.fontStyle;
-			fontSize = other.fontSize;
 			alignment = other.alignment;
 			wordWrap = other.wordWrap;
-			padding = new RectOffset { left = other.padding.left, right = other.padding.right, top = other.padding.top, bottom = other.padding.bottom };
-			margin = new RectOffset { left = other.margin.left, right = other.margin.right, top = other.margin.top, bottom = other.margin.bottom };
+			padding = new RectOffset { bottom = other.padding.bottom };
 		}
 
 		static GUIStyleState Copy(GUIStyleState s) { return new GUIStyleState { background = s.background, textColor = s.textColor }; }
@@ -63,18 +57,15 @@ namespace UnityEngine
 	public class GUISkin : Object
 	{
 		public Font font;
-		public GUIStyle box = new GUIStyle { name = "box" };
 		public GUIStyle button = new GUIStyle { name = "button" };
 		public GUIStyle label = new GUIStyle { name = "label" };
-		public GUIStyle textField = new GUIStyle { name = "textfield" };
-		public GUIStyle verticalScrollbar = new GUIStyle { name = "verticalscrollbar" };
 		public GUIStyle[] customStyles = new GUIStyle[0];
 
 		/// <summary>A built-in or custom style by name (any case); a blank style of that name if
 		/// the skin has none.</summary>
 		public GUIStyle GetStyle(string styleName)
 		{
-			foreach (GUIStyle s in new[] { box, button, label, textField, verticalScrollbar })
+			foreach (GUIStyle s in new[] { button, label })
 				if (string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
 			foreach (GUIStyle s in customStyles)
 				if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
@@ -125,7 +116,6 @@ namespace UnityEngine
 			nextControlName = focusedName = null;
 			focusedControl = -1;
 			controlCount = 0;
-			GUIUtility.angle = 0;
 		}
 
 		internal static void BeginPass()
@@ -174,7 +164,6 @@ namespace UnityEngine
 			focusedControl = -1;
 		}
 
-		public static void Label(Rect position, string text) { Label(position, text, skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { nextControlName = null; }
 
 		public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
@@ -207,8 +196,6 @@ namespace UnityEngine
 			typed = "";
 			return sb.ToString();
 		}
-
-		public static string TextField(Rect position, string text) { return TextField(position, text, skin.textField); }
 
 		/// <summary>A click on the bar moves the value to that point.</summary>
 		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue)
@@ -257,9 +244,7 @@ namespace UnityEngine
 
 	public static class GUIUtility
 	{
-		internal static float angle;
-
-		/// <summary>Turns later drawing; it has no effect on hit tests.</summary>
-		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { GUIUtility.angle += angle; }
+		/// <summary>Nothing is drawn; hit tests are not turned.</summary>
+		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
 	}
 }

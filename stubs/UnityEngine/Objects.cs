@@ -26,28 +26,17 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : (o == null && destroyed); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		/// <summary>A copy of an asset; game objects and components are copied by Instantiate.</summary>
-		internal virtual Object Copy() { return (Object)MemberwiseClone(); }
-
+		/// <summary>The original must be a game object.</summary>
 		public static Object Instantiate(Object original)
 		{
-			GameObject go = original as GameObject;
-			Component comp = original as Component;
-			if (go == null && comp != null) go = comp.gameObject;
-			if (go == null)
-			{
-				Object copy = original.Copy();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject go = (GameObject)original;
 			GameObject clone = Cloner.Clone(go);
 			clone.name = go.name + "(Clone)";
-			return comp == null ? (Object)clone : clone.components[go.components.IndexOf(comp)];
+			return clone;
 		}
 
 		/// <summary>Destroys the object at the end of the frame.</summary>
@@ -107,11 +96,9 @@ namespace UnityEngine
 	{
 		internal List<Component> components = new List<Component>();
 		internal bool keep;
-		internal bool isAsset;
 		bool activeSelf = true;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 
@@ -120,14 +107,12 @@ namespace UnityEngine
 		internal GameObject(string name, bool isAsset)
 		{
 			this.name = name;
-			this.isAsset = isAsset;
 			Transform t = new Transform();
 			t.go = this;
 			components.Add(t);
 			if (!isAsset) Engine.scene.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)components[0]; } }
 
 		public bool active
@@ -142,7 +127,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
 		public Light light { get { return (Light)GetComponent(typeof(Light)); } }
 		public ParticleEmitter particleEmitter { get { return (ParticleEmitter)GetComponent(typeof(ParticleEmitter)); } }
-		public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
 
 		public Component AddComponent(Type type)
 		{
@@ -219,20 +203,15 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
-		public Renderer renderer { get { return go.renderer; } }
 		public Camera camera { get { return go.camera; } }
 		public Animation animation { get { return go.animation; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Light light { get { return go.light; } }
 		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
-		public Collider collider { get { return go.collider; } }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(string className) { return go.GetComponent(className); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 	}
 
@@ -265,8 +244,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A running coroutine. It waits on what it yielded: null or another value for the
-	/// next frame, a download or request until done, a coroutine until that one ends.</summary>
+	/// <summary>A running coroutine. It waits on what it yielded: a coroutine until that one ends,
+	/// anything else (downloads and requests are done at once) for the next frame.</summary>
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
@@ -291,8 +270,6 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (waitingFor is WWW) return ((WWW)waitingFor).isDone;
-				if (waitingFor is AssetBundleRequest) return ((AssetBundleRequest)waitingFor).isDone;
 				if (waitingFor is Coroutine) return ((Coroutine)waitingFor).done;
 				return true;
 			}
@@ -320,9 +297,7 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public enum Space { World, Self }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal List<Transform> children = new List<Transform>();
@@ -392,23 +367,14 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRot = localRot * q;
-			else rotation = q * rotation;
-		}
+		public void Rotate(Vector3 eulerAngles) { localRot = localRot * Quaternion.Euler(eulerAngles); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d);
 		}
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 
 	/// <summary>Reflection helpers: messages found by name on a class or its base classes,
@@ -490,7 +456,6 @@ namespace UnityEngine
 		{
 			GameObject dst = new GameObject(src.name);
 			dst.tag = src.tag;
-			dst.layer = src.layer;
 			dst.active = src.active;
 			map[src] = dst;
 			map[src.transform] = dst.transform;

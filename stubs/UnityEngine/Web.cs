@@ -8,7 +8,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { Low = 0 }
 
 	/// <summary>Reads a file path, a file:// URL or an http(s):// URL (GET, or POST with a body).
 	/// The request is made at once in the constructor, so it is done when that returns.</summary>
@@ -16,19 +16,17 @@ namespace UnityEngine
 	{
 		static readonly HttpClient http = new HttpClient();
 
-		public string url;
 		public byte[] bytes = new byte[0];
 		public string error;
 		public bool isDone;
 		public float progress;
-		public ThreadPriority threadPriority = ThreadPriority.Normal;
+		public ThreadPriority threadPriority;
 		AssetBundle bundle;
 
 		public WWW(string url) : this(url, null) { }
 
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
 			try
 			{
 				if (url.StartsWith("http://") || url.StartsWith("https://"))
@@ -81,8 +79,6 @@ namespace UnityEngine
 	public sealed class AssetBundleRequest
 	{
 		public Object asset;
-		public bool isDone = true;
-		public float progress = 1f;
 	}
 
 	/// <summary>A zip: text entries (metadata.xml among them) become TextAssets named without
@@ -126,11 +122,9 @@ namespace UnityEngine
 		{
 			switch (ext)
 			{
-				case "xml": case "txt": case "bytes": case "json": case "csv": case "html": case "htm": return new TextAsset();
 				case "png": case "jpg": case "jpeg": return new Texture2D(1, 1);
 				case "mat": return new Material((Shader)null);
 				case "wav": case "ogg": case "mp3": return new AudioClip();
-				case "guiskin": return new GUISkin();
 				case "prefab": case "fbx": case "gameobject": return Engine.Prefab(name);
 			}
 			foreach (Type t in typeof(Object).Assembly.GetTypes())
@@ -141,15 +135,10 @@ namespace UnityEngine
 			return new TextAsset();
 		}
 
-		public Object Load(string name, Type type)
-		{
-			return assets.Find(a => a.name == name && type.IsInstanceOfType(a));
-		}
-
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
 			AssetBundleRequest r = new AssetBundleRequest();
-			r.asset = Load(name, type);
+			r.asset = assets.Find(a => a.name == name && type.IsInstanceOfType(a));
 			return r;
 		}
 	}
