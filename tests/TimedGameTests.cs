@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using TorroNor;
 using UnityEngine;
@@ -22,6 +23,12 @@ public class TimedGameTests : GameTest
 	{
 		FieldInfo field = typeof(CompareScreen).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance);
 		return ((ButtonSuperclass)field.GetValue(Facades<ScreenFacade>.Instance["compareScreen"])).labelText;
+	}
+
+	/// <summary>A display flag of the room's screen.</summary>
+	static bool Room(string flag)
+	{
+		return (bool)typeof(FriendsScreen).GetField(flag, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Facades<ScreenFacade>.Instance["bedroomScreen"]);
 	}
 
 	/// <summary>Boots to the main menu, presses Play and lets the intro run into the Bedroom.</summary>
@@ -80,6 +87,14 @@ public class TimedGameTests : GameTest
 		Assert.Equal("Well Done!", Label("btnHeader"));
 		Assert.Equal(200, Scene.Score);
 		Assert.Equal(200, LegoAPI.Instance.currentBalance);
+
+		// Back in the room the result stays: the score, no timer, hint or Submit; nothing scores again.
+		Press(Back, 60);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.Equal(new[] { true, false, false, false }, new[] { "doDisplayScore", "doDisplayTimer", "doDisplayHint", "doDisplaySubmit" }.Select(Room));
+		Press(Submit, 60);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.Equal(200, LegoAPI.Instance.currentBalance);
 	}
 
 	[Fact]
@@ -108,6 +123,12 @@ public class TimedGameTests : GameTest
 		Press(Submit, 60);
 		Press(Submit, 60);
 		Assert.True(Showing("bedroomScreen"));
+
+		// Leaving mid-game ends it: no time up comes later on the menu.
+		Press(Back, 200);
+		Frames(60 * 65);
+		Assert.True(Showing("mainScreen"));
+		Assert.DoesNotContain("Event: Bedroom.timeUp", Engine.Log);
 	}
 
 	[Fact]

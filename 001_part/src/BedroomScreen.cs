@@ -182,6 +182,7 @@ public class BedroomScreen : FriendsScreen
 				doDisplaySubmit = true;
 				break;
 			case "hideSubmit":
+				doShowConfirm = false;
 				doDisplaySubmit = false;
 				btnSubmit.setVisiblity(false);
 				break;
