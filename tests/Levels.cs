@@ -24,6 +24,7 @@ public static class Levels
 		bonus.tag = "itemBonus";
 		bonus.transform.position = new Vector3(-4, 0, 10);
 		bonus.AddComponent<Collider>();
+		bonus.AddComponent<ParticleEmitter>().emit = false;
 		GameObject wheel = Parsable("WheelSpinner", new Vector3(0, 0, 10));
 		wheel.AddComponent<GameItem_WheelSpinner>().categories = new string[] { "hair", "top", "bottom", "shoes" };
 		GameObject wheelFace = new GameObject("Wheel");

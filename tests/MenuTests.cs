@@ -194,7 +194,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void WheelClickSpinsTheWheel()
+	public void WheelClickSpinsTheWheelAndNeverPaysTheBonus()
 	{
 		Menu(false);
 		Vector2 p = Spot("Wheel");
@@ -204,6 +204,31 @@ public class MenuTests : GameTest
 		Frames(600);
 		Assert.Contains("Event: WheelSpinner.spinStopped", Engine.Log);
 		Assert.Contains("success", Engine.Played);
+		for (int i = 0; i < 30; i++)
+		{
+			p = Spot("Wheel");
+			Engine.Click(p.x, p.y);
+			for (int k = 0; k < 20; k++) Engine.Frame(0.25f);
+		}
+		Assert.DoesNotContain("Event: CommonGame.bonus", Engine.Log);
+	}
+
+	[Fact]
+	public void AVisitedItemEmitsAndTheViewComesBackToTheGardenAfterVisitsAndTheGirlSelect()
+	{
+		Menu(false);
+		ParticleEmitter flowers = GameObject.Find("Flowers").GetComponent<ParticleEmitter>();
+		foreach (string item in new[] { "Flowers", "Girl", "Wheel" })
+		{
+			Vector2 p = Spot(item);
+			Engine.Click(p.x, p.y);
+			Frames(60);
+			Assert.Equal("MoveCam", Scene.CameraManager.GetSelectedCamera().name);
+			Assert.Equal(item == "Flowers", flowers.emit);
+			Frames(300);
+			Assert.Equal("Main Camera", Scene.CameraManager.GetSelectedCamera().name);
+			Assert.False(flowers.emit);
+		}
 	}
 
 	[Fact]
