@@ -10,7 +10,7 @@ using Xunit;
 public class FreestyleTests : GameTest
 {
 	// Centres on the 1024x768 screen: the HUD's bottom corners (freestyle / back, confirm / submit),
-	// the dress-up arrows, the mirror menu's hair, eyes and skin buttons.
+	// the dress-up arrows (and the room's spin buttons at the same places), the mirror menu's hair, eyes and skin buttons.
 	static readonly Vector2 Back = new Vector2(76, 702), Submit = new Vector2(947, 702), Left = new Vector2(70, 384),
 		Right = new Vector2(954, 384), Hair = new Vector2(403, 708), Eyes = new Vector2(512, 708), Skin = new Vector2(620, 708);
 
@@ -65,23 +65,24 @@ public class FreestyleTests : GameTest
 		Assert.Equal(100, LegoAPI.Instance.currentBalance);
 		Assert.Equal("T_02", Scene.SavedPlayer.Top.mesh.name);
 
-		// Submit shows once every item was visited; the hair tried on is given back.
 		Press(Spot("itemBottom"), 90);
 		Press(Submit, 30);
-		Press(Spot("itemShoes"), 90);
-		Press(Submit, 30);
+
+		// The hair place shows the mirror options; a piece tried on is given back, one confirmed
+		// returns to them, as eyes and skin do.
 		Press(Spot("itemHair"), 90);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.True(Scene.IsMirrorMode);
+		Press(Hair, 60);
 		Press(Left, 60);
 		Assert.Equal("H_02", Worn.Hair.mesh.name);
 		Press(Back, 30);
 		Assert.Equal("H_01", Worn.Hair.mesh.name);
-
-		// The mirror: hair, eyes and skin take colours from the bar.
-		Press(Spot("Girl"), 30);
-		Assert.True(Scene.IsMirrorMode);
 		Press(Hair, 60);
 		Press(Colour(6), 30);
 		Press(Submit, 30);
+		Assert.True(Showing("bedroomScreen"));
+		Assert.True(Scene.IsMirrorMode);
 		Press(Eyes, 30);
 		Press(Colour(5), 30);
 		Press(Submit, 30);
@@ -89,14 +90,35 @@ public class FreestyleTests : GameTest
 		Press(Colour(7), 30);
 		Press(Submit, 30);
 		Press(Back, 30);
+
+		// The room takes clicks again.
+		Press(Spot("itemShoes"), 90);
+		Press(Submit, 30);
 		AvatarItem saved = Scene.SavedPlayer;
 		Assert.Equal(Carousel.ColorPalettes[0].getColor(6), saved.Hair.Color);
 		Assert.Equal(Carousel.EyePalette.getColor(5), saved.faceColors[0]);
 		Assert.Equal(Carousel.SkinPalette.getColor(7), saved.skinColor);
 
+		// The girl: the spin view turns her by key and by its buttons; Back returns to the room,
+		// whose Submit (every item was chosen) takes the picture and whose items take clicks.
+		Press(Spot("Girl"), 30);
+		Assert.False(Scene.IsMirrorMode);
+		Transform girl = GameObject.Find("Girl").transform;
+		float facing = girl.eulerAngles.y;
+		Engine.PressKey(KeyCode.LeftArrow);
+		Frames(1);
+		Assert.True(girl.eulerAngles.y > facing);
+		facing = girl.eulerAngles.y;
+		Press(Right, 1);
+		Assert.True(girl.eulerAngles.y < facing);
+		Press(Back, 30);
+		Assert.True(Showing("bedroomScreen"));
 		Press(Submit, 30);
 		Assert.Equal("++++++  SUCCESS AVATAR IMAGE SAVE", Scene.loggedInState);
 		Assert.NotEmpty(Convert.FromBase64String(Scene.SavedPlayer.avatarImage));
+		Press(Spot("itemTop"), 90);
+		Assert.True(Showing("dressUpScreen"));
+		Press(Back, 30);
 
 		Press(Back, 120);
 		Assert.Equal("FrontGarden", Application.loadedLevelName);

@@ -341,8 +341,10 @@ public class BedroomScreen : FriendsScreen
 					dispatchEvent("BedroomScreen.close");
 				} else {
 					if (doShowSpin) {
+						hideHud();
 						if (gameSceneFacade.IsMirrorMode) dispatchEvent("Bedroom.showMirrorOptions");
 						else dispatchEvent("Bedroom.endGirlSelect");
+						break;
 					} else if (isHairMenu) {
 						gameSceneFacade.IsMirrorMode = false;
 						isHairMenu = false;
