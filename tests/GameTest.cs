@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using TorroNor;
 using UnityEngine;
 
@@ -71,6 +72,12 @@ public abstract class GameTest : IDisposable
 		{
 			Engine.Frame(1f / 60);
 		}
+	}
+
+	/// <summary>A private or protected field of a game object, read as the test checks it.</summary>
+	protected static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	protected static FriendsGameSceneFacade Scene { get { return Facades<FriendsGameSceneFacade>.Instance; } }

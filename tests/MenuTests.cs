@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using TorroNor;
 using UnityEngine;
@@ -36,11 +35,6 @@ public class MenuTests : GameTest
 	void Save(string key, string xml)
 	{
 		Assert.Null(new WWW("http://127.0.0.1:" + port + "/save?key=" + key, Encoding.UTF8.GetBytes(xml)).error);
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	static ApparelItem Item(string part, string id)

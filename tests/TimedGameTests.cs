@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TorroNor;
 using UnityEngine;
 using Xunit;
@@ -21,14 +20,13 @@ public class TimedGameTests : GameTest
 	/// <summary>The text a button of the compare screen shows.</summary>
 	static string Label(string button)
 	{
-		FieldInfo field = typeof(CompareScreen).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance);
-		return ((ButtonSuperclass)field.GetValue(Facades<ScreenFacade>.Instance["compareScreen"])).labelText;
+		return Field<ButtonSuperclass>(Facades<ScreenFacade>.Instance["compareScreen"], button).labelText;
 	}
 
 	/// <summary>A display flag of the room's screen.</summary>
 	static bool Room(string flag)
 	{
-		return (bool)typeof(FriendsScreen).GetField(flag, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Facades<ScreenFacade>.Instance["bedroomScreen"]);
+		return Field<bool>(Facades<ScreenFacade>.Instance["bedroomScreen"], flag);
 	}
 
 	/// <summary>Boots to the main menu, presses Play and lets the intro run into the Bedroom.</summary>
