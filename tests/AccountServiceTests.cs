@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Threading;
+using System.Xml;
 using TorroNor;
 using UnityEngine;
 using Xunit;
@@ -51,25 +53,51 @@ public class AccountServiceTests : GameTest
 	[Fact]
 	public void SaveThenLoadRestoresTheAvatarAndTheOwnedItems()
 	{
-		BootToMenu(true, 40);
-		FramesUntil(() => Game.Score == 40);
-		AvatarItem player = Game.SavedPlayer;
-		ApparelItem hair02 = (ApparelItem)FacadeManager.Instance.getItem("facades.gameData.carouselFacade.hairs.slots.hair02");
-		player.avatarName = "Mia";
-		player.skinColor = new Color(0.5f, 0.25f, 0, 1);
-		hair02.IsOwned = true;
-		Game.saveGame();
-		FramesUntil(() => Game.loggedInState == "++++++  SUCCESS GAME SAVE");
+		// A locale whose decimal separator is a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+		try
+		{
+			BootToMenu(true, 40);
+			FramesUntil(() => Game.Score == 40);
+			AvatarItem player = Game.SavedPlayer;
+			ApparelItem hair02 = (ApparelItem)FacadeManager.Instance.getItem("facades.gameData.carouselFacade.hairs.slots.hair02");
+			player.avatarName = "Mia";
+			player.skinColor = new Color(0.5f, 0.25f, 0, 1);
+			player.Hair.Color = new Color(0.75f, 0.5f, 0.25f, 1);
+			hair02.IsOwned = true;
+			Game.saveGame();
+			FramesUntil(() => Game.loggedInState == "++++++  SUCCESS GAME SAVE");
 
-		player.avatarName = "changed";
-		player.skinColor = Color.white;
-		hair02.IsOwned = false;
+			player.avatarName = "changed";
+			player.skinColor = Color.white;
+			player.Hair.Color = Color.white;
+			hair02.IsOwned = false;
+			Game.Score = 0;
+			Game.loadGame();
+			FramesUntil(() => Game.Score == 40);
+			Assert.Equal("Mia", Game.SavedPlayer.avatarName);
+			Assert.Equal(new Color(0.5f, 0.25f, 0, 1).ToString(), Game.SavedPlayer.skinColor.ToString());
+			Assert.Equal(new Color(0.75f, 0.5f, 0.25f, 1), Game.SavedPlayer.Hair.Color);
+			Assert.True(hair02.IsOwned);
+
+			ColorPaletteFacade skin = Facades<CarouselFacade>.Instance.SkinPalette;
+			skin.setColor(0, new Color(0.5f, 0.25f, 0, 1));
+			Assert.Equal(new Color(0.5f, 0.25f, 0, 1), skin.getColor(0));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+
+		// Game data without the owned items, as a new player's may be: the load goes on to the balance.
+		XmlDocument noItems = new XmlDocument();
+		noItems.LoadXml("<save/>");
+		LegoAPI.Instance.SaveDressUpGame(noItems, null, null);
 		Game.Score = 0;
 		Game.loadGame();
 		FramesUntil(() => Game.Score == 40);
-		Assert.Equal("Mia", Game.SavedPlayer.avatarName);
-		Assert.Equal(new Color(0.5f, 0.25f, 0, 1).ToString(), Game.SavedPlayer.skinColor.ToString());
-		Assert.True(hair02.IsOwned);
 	}
 
 	[Fact]

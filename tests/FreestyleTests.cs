@@ -50,6 +50,13 @@ public class FreestyleTests : GameTest
 		Assert.Equal("top01", Highlighted);
 		Press(Right, 60);
 		Assert.Equal("top03", Highlighted);
+		// An arrow key steps once a press, however long it is held.
+		Engine.PressKey(KeyCode.LeftArrow, 30);
+		Frames(60);
+		Assert.Equal("top01", Highlighted);
+		Engine.PressKey(KeyCode.RightArrow);
+		Frames(60);
+		Assert.Equal("top03", Highlighted);
 		Press(Submit, 30);
 		Assert.True(Showing("dressUpScreen"));
 		Assert.Equal(150, Scene.Score);

@@ -212,6 +212,7 @@ public class MenuTests : GameTest
 	{
 		Menu(false);
 		ParticleEmitter flowers = GameObject.Find("Flowers").GetComponent<ParticleEmitter>();
+		int emitters = UnityEngine.Object.FindObjectsOfType(typeof(ParticleEmitter)).Length;
 		foreach (string item in new[] { "Flowers", "Girl", "Wheel" })
 		{
 			Vector2 p = Spot(item);
@@ -222,6 +223,8 @@ public class MenuTests : GameTest
 			Frames(300);
 			Assert.Equal("Main Camera", Scene.CameraManager.GetSelectedCamera().name);
 			Assert.False(flowers.emit);
+			// The girl's glow is over too: its particle copies are gone.
+			Assert.Equal(emitters, UnityEngine.Object.FindObjectsOfType(typeof(ParticleEmitter)).Length);
 		}
 	}
 

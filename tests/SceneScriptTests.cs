@@ -72,6 +72,16 @@ public class SceneScriptTests : GameTest
 		Assert.Equal(Vector3.zero, move.transform.position);
 		Assert.Equal(Vector3.forward, move.transform.forward);
 		Assert.Equal(60f, move.fieldOfView);
+
+		// Back from a moving camera, which moved on since: from where the camera is to the start.
+		send("CameraManager", "event=\"transition to camera\" camera=\"MoveCam\" toCamera=\"GirlCam\" time=\"0.5\" isMoving=\"true\"");
+		Frames(32);
+		girl.transform.position = new Vector3(0, 0, 8);
+		send("CameraManager", "event=\"transition back\" camera=\"MoveCam\" time=\"1\"");
+		Frames(30);
+		Assert.InRange(move.transform.position.z, 0.5f, 3.5f);
+		Frames(50);
+		Assert.Equal(Vector3.zero, move.transform.position);
 		noErrors();
 	}
 
@@ -138,7 +148,7 @@ public class SceneScriptTests : GameTest
 			foreach (string part in new[] { "H_1", "T_1", "L_1", "S_1", "F_1" })
 			{
 				GameObject p = new GameObject(part);
-				p.AddComponent<Renderer>();
+				p.AddComponent<Renderer>().material = new Material((Shader)null);
 				p.transform.parent = g.transform;
 			}
 			girl = g.AddComponent<GameItem_Girl>();
@@ -171,9 +181,15 @@ public class SceneScriptTests : GameTest
 		Assert.Equal(new[] { "game_start", "cash" }, Engine.Played);
 		Assert.False(girl.isWalking);
 		Assert.InRange(girl.transform.position.z, 0.5f, 2.5f);
+
+		// A new walk starts over at the first node and stops at the custom node again.
+		send("Girl", "event=\"startNodeWalking\"");
+		Frames(60);
+		Assert.Equal(new[] { "game_start", "cash", "game_start", "cash" }, Engine.Played);
+		Assert.InRange(girl.transform.position.z, 0.5f, 2.5f);
 		send("Girl", "event=\"nextWalkNode\"");
 		Frames(90);
-		Assert.Equal(new[] { "game_start", "cash", "success" }, Engine.Played);
+		Assert.Equal(new[] { "game_start", "cash", "game_start", "cash", "success" }, Engine.Played);
 		Assert.False(girl.isWalking);
 		Assert.InRange(girl.transform.position.z, 2.9f, 3.1f);
 		noErrors();

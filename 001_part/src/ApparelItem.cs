@@ -1,6 +1,7 @@
 using TorroNor;
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -142,7 +143,8 @@ public class ApparelItem : TreeItem
 		// Throws if the mesh is null, which it is when setup found no mesh entry.
 		GameObject newMesh = FacadeManager.kickStart.createObject(this.mesh) as GameObject;
 		
-		newMesh.renderer.material = material;
+		// A face item has no material of its own; its copy keeps the mesh's materials.
+		if(material != null) newMesh.renderer.material = material;
 		
 		return newMesh;
 	}
@@ -271,8 +273,8 @@ public class ApparelItem : TreeItem
 		returnString						+= "<IsNotInStandalone>"+ this.IsNotInStandalone +"</IsNotInStandalone>";
 		returnString						+= "<IsVisible>"+ this.IsVisible +"</IsVisible>";
 		returnString						+= "<IsOwned>"+ this.IsOwned +"</IsOwned>";
-		// Uses the current culture for number formatting, which must match float.Parse in load.
-		returnString						+= "<Color>"+ Color.r +","+ Color.g +","+ Color.b +","+ Color.a +"</Color>";
+		// Invariant number format, so the comma stays only the separator that load splits on.
+		returnString						+= "<Color>"+ Color.r.ToString(CultureInfo.InvariantCulture) +","+ Color.g.ToString(CultureInfo.InvariantCulture) +","+ Color.b.ToString(CultureInfo.InvariantCulture) +","+ Color.a.ToString(CultureInfo.InvariantCulture) +"</Color>";
 		returnString						+= "<location>"+ this.location +"</location>";
 		returnString						+= "<meshLocation>"+ this.meshLocation +"</meshLocation>";
 		returnString						+= "<materialLocation>"+ this.materialLocation +"</materialLocation>";
@@ -317,7 +319,7 @@ public class ApparelItem : TreeItem
 		// Exactly four comma-separated floats, r,g,b,a, are expected.
 		string[] color							= rootNode["Color"].InnerText.Split(',');
 		
-		Color									= new Color( float.Parse(color[0]), float.Parse(color[1]),float.Parse(color[2]), float.Parse(color[3]));
+		Color									= new Color( float.Parse(color[0], CultureInfo.InvariantCulture), float.Parse(color[1], CultureInfo.InvariantCulture),float.Parse(color[2], CultureInfo.InvariantCulture), float.Parse(color[3], CultureInfo.InvariantCulture));
 		
 		this.IsNotInStandalone					= bool.Parse(rootNode["IsNotInStandalone"].InnerText);
 		this.IsLocked							= bool.Parse(rootNode["IsLocked"].InnerText);

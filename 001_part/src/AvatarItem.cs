@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using TorroNor;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Avatar built from five apparel slots plus a three-part face (eyes, cheek, mouth) whose materials
@@ -169,6 +170,7 @@ public class AvatarItem : TreeItem
 			{
 				Material[] fmats = apparelItem.mesh.renderer.materials;
 				Face.mesh.renderer.materials = new Material[] { fmats[0], fmats[1], fmats[2] };
+				faceMaterials = new List<Material> { fmats[0], fmats[1], fmats[2] };
 				break;
 			}
 			
@@ -292,19 +294,19 @@ public class AvatarItem : TreeItem
 	
 	private string col(Color _col)
 	{
-		// Format is "r,g,b,a", e.g. "1,0.5,0,1"; col(string) splits it back on commas.
-		return _col.r+","
-			+_col.g+","
-			+_col.b+","
-			+_col.a;
+		// Format is "r,g,b,a", e.g. "1,0.5,0,1", in the invariant culture; col(string) splits it
+		// back on commas.
+		return _col.r.ToString(CultureInfo.InvariantCulture)+","
+			+_col.g.ToString(CultureInfo.InvariantCulture)+","
+			+_col.b.ToString(CultureInfo.InvariantCulture)+","
+			+_col.a.ToString(CultureInfo.InvariantCulture);
 	}
 	
 	private Color col(string _col)
 	{
 		string[] colParts = _col.Split(',');
-		// Needs all four parts; float.Parse follows the current culture, so a decimal comma would
-		// clash with the separator.
-		return new Color (float.Parse(colParts[0]), float.Parse(colParts[1]), float.Parse(colParts[2]), float.Parse(colParts[3]));
+		// Needs all four parts, in the invariant culture that col(Color) writes.
+		return new Color (float.Parse(colParts[0], CultureInfo.InvariantCulture), float.Parse(colParts[1], CultureInfo.InvariantCulture), float.Parse(colParts[2], CultureInfo.InvariantCulture), float.Parse(colParts[3], CultureInfo.InvariantCulture));
 	}
 	
 }

@@ -110,6 +110,8 @@ public class BedroomScreen : FriendsScreen
 	public void hideSpin()
 	{
 		doShowSpin = false;
+		isCWBtnOver = false;
+		isCCWBtnOver = false;
 		
 		spinCWGrp.move(spinCW_OFFSCREEN, tweenSpeed, null);
 		spinCCWGrp.move(spinCCW_OFFSCREEN, tweenSpeed, null);
@@ -264,8 +266,8 @@ public class BedroomScreen : FriendsScreen
 
 			setBackButon();
 
-			if (Input.GetKeyUp(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.LeftArrow)) btnKeypress.name = "btnSpinCW";
-			else if (Input.GetKeyUp(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.RightArrow)) btnKeypress.name = "btnSpinCCW";
+			if (Input.GetKeyDown(KeyCode.LeftArrow)) btnKeypress.name = "btnSpinCW";
+			else if (Input.GetKeyDown(KeyCode.RightArrow)) btnKeypress.name = "btnSpinCCW";
 			if (btnKeypress.name != "-") {
 				onButtonPress(btnKeypress);
 				btnKeypress.name = "-";

@@ -146,11 +146,18 @@ public class CameraMotion : MonoBehaviour, ICameraScript
 	}
 	
 	/// <summary>
-	/// Swaps start and end so the camera returns to where the last transition began. A moving end
-	/// camera is not cleared, so its live pose is still used if one is set.
+	/// Swaps start and end so the camera returns to where the last transition began. After a
+	/// transition to a moving camera, the end swapped is where that transition left this camera.
 	/// </summary>
 	public void TransitionBack ( float time )
 	{
+		if ( movingEndCam != null ) {
+			endCam.fov = camera.fieldOfView;
+			endCam.rotation = camera.transform.rotation;
+			endCam.position = camera.transform.position;
+			movingEndCam = null;
+		}
+		
 		CameraSettings temp;
 		temp.fov = startCam.fov;
 		temp.position = startCam.position;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using TorroNor;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Holds the clothing reels (hairs, tops, bottoms, shoes) in two sets: every item for freestyle
@@ -408,7 +409,7 @@ public class ColorPaletteFacade : TreeItem
 	
 	public void setColor(int index, Color color)
 	{
-		setColor (index, color.r + "," + color.g + "," + color.b + "," + color.a);
+		setColor (index, color.r.ToString(CultureInfo.InvariantCulture) + "," + color.g.ToString(CultureInfo.InvariantCulture) + "," + color.b.ToString(CultureInfo.InvariantCulture) + "," + color.a.ToString(CultureInfo.InvariantCulture));
 	}
 	
 	public TreeItem getColorItem(int index)

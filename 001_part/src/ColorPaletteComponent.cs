@@ -74,6 +74,7 @@ public class ColorPaletteComponent : ComponentGroup
         	for (int j=0; j<pix.Length; j++) pix[j] = pCol;
         	storedTexture.SetPixels(pix);
         	storedTexture.Apply();
+			UnityEngine.Object.Destroy(colourTextures[i]);
 			colourTextures[i] = storedTexture;
 		}
 	}

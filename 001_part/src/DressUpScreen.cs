@@ -195,6 +195,8 @@ public class DressUpScreen : FriendsScreen
 	public void hideArrows()
 	{
 		this.doShowArrows = false;
+		this.isLeftBtnOver = false;
+		this.isRightBtnOver = false;
 		this.leftGrp.move(this.left_OFFSCREEN, this.tweenSpeed, null);
 		this.rightGrp.move(this.right_OFFSCREEN, this.tweenSpeed, null);
 	}
@@ -282,13 +284,12 @@ public class DressUpScreen : FriendsScreen
 		{
 			this.isLeftBtnOver = this.btnLeft.containingBox.Contains(mousePos);
 			this.isRightBtnOver = this.btnRight.containingBox.Contains(mousePos);
-			// Both key-up and key-down are checked, so one key press can fire two steps, one per
-			// frame.
-			if (UnityEngine.Input.GetKeyUp(UnityEngine.KeyCode.LeftArrow) || UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.LeftArrow))
+			// A key press fires one step, on key-down.
+			if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.LeftArrow))
 			{
 				this.btnKeypress.name = "btnLeft";
 			}
-			else if (UnityEngine.Input.GetKeyUp(UnityEngine.KeyCode.RightArrow) || UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.RightArrow))
+			else if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.RightArrow))
 			{
 				this.btnKeypress.name = "btnRight";
 			}

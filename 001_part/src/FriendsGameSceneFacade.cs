@@ -735,7 +735,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
         }
 
 
-        LegoAPI.Instance.LoadGame(false, new LegoAPI.ReturnFunction(onLoadGameSuccess), new LegoAPI.ReturnFunction(onLoadFail));
+        LegoAPI.Instance.LoadGame(false, new LegoAPI.ReturnFunction(onLoadGameSuccess), new LegoAPI.ReturnFunction(onLoadGameFail));
 
     }
 
@@ -757,15 +757,21 @@ public class FriendsGameSceneFacade : GameSceneFacade
 
         Debug.Log(LegoAPI.Instance.xmlStringGameLoaded);
 
-        XmlDocument temp = new XmlDocument();
-        temp.LoadXml(LegoAPI.Instance.xmlStringGameLoaded);
+        // A new player's game data may be empty or lack carouselItemsOwned; the balance is still
+        // fetched.
+        if (LegoAPI.Instance.xmlStringGameLoaded.Length > 0)
+        {
+            XmlDocument temp = new XmlDocument();
+            temp.LoadXml(LegoAPI.Instance.xmlStringGameLoaded);
 
-        XmlNode data = temp.FirstChild;
-        // Throws if the loaded root has no carouselItemsOwned element, and getBalance is then
-        // never reached.
-        loggedInState = data["carouselItemsOwned"].OuterXml;
-        Facades<CarouselFacade>.Instance.loadOwnedItems(data["carouselItemsOwned"].OuterXml);
-        Debug.Log("++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++  CAROUSEL UPDATED");
+            XmlNode data = temp.FirstChild;
+            if (data != null && data["carouselItemsOwned"] != null)
+            {
+                loggedInState = data["carouselItemsOwned"].OuterXml;
+                Facades<CarouselFacade>.Instance.loadOwnedItems(data["carouselItemsOwned"].OuterXml);
+                Debug.Log("++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++  CAROUSEL UPDATED");
+            }
+        }
         // Load order is avatar, then game data, then balance; the balance replaces the local
         // Score.
         getBalance();

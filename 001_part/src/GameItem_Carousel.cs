@@ -97,6 +97,7 @@ public class GameItem_Carousel : GameItem
 				currentApparel = currentGirl.avatar.apparelItems[carouselFacade.currentReelID];
 				Debug.Log("GIRL IS NOT NULL");
 			} else {
+				currentGirl = null;
 				currentApparel = null;
 				Debug.Log("GIRL IS NULL");
 			}

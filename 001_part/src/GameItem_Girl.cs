@@ -56,6 +56,7 @@ public class GameItem_Girl : GameItem {
 	private string DEFAULT_IDLE = "happy_idle";
 	
 	private GameObject itemFX;
+	private List<GameObject> glowCopies = new List<GameObject>();
 
 	
 	// Beginning and ends of Texture locations
@@ -139,7 +140,7 @@ public class GameItem_Girl : GameItem {
 				meshShoes.Add(obj);
 			} else if (objName == "F_" || obj.name == "Head"){
 				obj.active = true;
-				obj.renderer.materials = new Material[3];
+				obj.renderer.materials = new Material[] { new Material(Shader.Find(friendsShaderName)), new Material(Shader.Find(friendsShaderName)), new Material(Shader.Find(friendsShaderName)) };
 				obj.renderer.materials[0].shader = Shader.Find(friendsShaderName);
 				obj.renderer.materials[1].shader = Shader.Find(friendsShaderName);
 				obj.renderer.materials[2].shader = Shader.Find(friendsShaderName);
@@ -541,6 +542,7 @@ public class GameItem_Girl : GameItem {
 			RenderTexture.active = null;
 			Destroy(rt);
 			byte[] bytes = screenShot.EncodeToPNG();
+			Destroy(screenShot);
 			// The PNG is stored as Base64 text on the saved player.
 			gameSceneFacade.SavedPlayer.avatarImage = System.Convert.ToBase64String(bytes);
 			Debug.Log(gameSceneFacade.SavedPlayer.avatarImage);
@@ -590,15 +592,17 @@ public class GameItem_Girl : GameItem {
 			isGlowing = false;
 			glowTimer = -1;
 			itemFX.particleEmitter.emit = false;
+			foreach (GameObject glowCopy in glowCopies) Destroy(glowCopy);
+			glowCopies.Clear();
 			return;	
 		} 
 		isGlowing = true;
 		if (_glowTime != -1f){
 			glowTimer = _glowTime;
 		}
-		// A new particle copy is made on every call. Stopping the glow turns off emission on the
-		// template itemFX only.
+		// A new particle copy is made on every call; stopping the glow destroys the copies.
 		GameObject newGlowfX = Instantiate(itemFX) as GameObject;
+		glowCopies.Add(newGlowfX);
 		newGlowfX.particleEmitter.emit = true;
 		Vector3 _pos = transform.position;
 		_pos.y += hairGlowYDiff[id];
@@ -835,6 +839,7 @@ public class GameItem_Girl : GameItem {
 			treeItemReference.dispatchEvent(PathHolder.firstNodeEvent);
 		}
 		moveToNode(PathHolder.nodes[0].transform);
+		currentNode = 0;
 		state = "nodeWalk";
 		animationName = "walking_8";
 		isWalking = true;

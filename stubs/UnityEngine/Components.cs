@@ -36,15 +36,15 @@ namespace UnityEngine
 		Material[] shared = new Material[1];
 
 		/// <summary>The renderer's own copies of its materials, made on first read; an empty slot
-		/// gets a new material. The array handed out is a copy.</summary>
+		/// stays null. The array handed out is a copy.</summary>
 		public Material[] materials
 		{
 			get
 			{
 				for (int i = 0; i < shared.Length; i++)
 				{
-					if (shared[i] == null) shared[i] = new Material((Shader)null);
-					else if (shared[i].owner != this) shared[i] = new Material(shared[i]);
+					if (shared[i] == null) continue;
+					if (shared[i].owner != this) shared[i] = new Material(shared[i]);
 					shared[i].owner = this;
 				}
 				return (Material[])shared.Clone();
