@@ -8,10 +8,16 @@ using Xunit;
 public class ComponentTestScreen : ScreenSuperclass
 {
 	public List<string> pressed = new List<string>();
+	public List<string> actions = new List<string>();
 
 	public override void onButtonPress(ButtonSuperclass btnPressed)
 	{
 		pressed.Add(btnPressed.name);
+	}
+
+	public override void specialAction(string specialAction)
+	{
+		actions.Add(specialAction);
 	}
 }
 
@@ -69,6 +75,25 @@ public class ComponentTests : GameTest
 		click(120, 270);
 		Assert.Equal(new[] { "btnA", "btnB", "btnC" }, screen.pressed);
 		Assert.Contains("button_transition", Engine.Played);
+	}
+
+	[Fact]
+	public void SpecialActionReachesOnlyTheNamedScreen()
+	{
+		boot();
+		Facades<ScreenFacade>.Instance.specialAction("mainScreen", "spin");
+		Facades<ScreenFacade>.Instance.specialAction("compScreen", "wave");
+		Assert.Equal(new[] { "wave" }, screen.actions);
+	}
+
+	[Fact]
+	public void GroupMadeInCodeKeepsTheLabelItIsGiven()
+	{
+		boot();
+		ComponentGroup grp = new ComponentGroup();
+		grp.init("caption", screen, new Rect(0, 0, 100, 30), "Hello", FriendsScreen.SKIN_PATH, "");
+		grp.initLocalisation();
+		Assert.Equal("Hello", grp.LabelText);
 	}
 
 	[Fact]
@@ -208,5 +233,48 @@ public class ComponentTests : GameTest
 		Assert.Equal(new[] { "intro", "loop", "loop", "outro" }, done);
 		Assert.False(grp.isVisible);
 		Assert.True(copy.isVisible);
+	}
+
+	[Fact]
+	public void AnimatedGroupFromTheTreePlaysItsIntro()
+	{
+		boot();
+		new XMLData().addXMLFromString("<facades><screenFacade><compScreen><panel>"
+			+ "<spin type=\"TorroNor.AnimatedComponentGroup\" frameSize=\"0,0,100,100\" fPS=\"30\">"
+			+ "<Intro><stripRect value=\"0,0,200,100\"/><stripGuiStyleName value=\"intro\"/><numFrames value=\"2\"/></Intro>"
+			+ "<btnE type=\"TorroNor.ButtonSuperclass\" rect=\"0,0,50,50\"/></spin></panel></compScreen></screenFacade></facades>");
+		AnimatedComponentGroup spin = (AnimatedComponentGroup)panel.getItem("spin");
+		spin.init();
+		spin.setVisiblity(true);
+		ButtonSuperclass btnE = button("spin.btnE");
+		Assert.False(btnE.isVisible);
+
+		for (int i = 0; i < 10; i++)
+		{
+			Frames(1);
+			spin.update();
+		}
+		Assert.True(btnE.isVisible);
+	}
+
+	[Fact]
+	public void AnimatedGroupStoppedOnAFramePlaysAgain()
+	{
+		boot();
+		int loops = 0;
+		AnimatedComponentGroup grp = new AnimatedComponentGroup();
+		grp.init("spinner", screen, new Rect(0, 0, 100, 100), "", FriendsScreen.SKIN_PATH, "DUG_empty", 30);
+		grp.addAnimation(EAnimationState.MAIN_LOOP, new Rect(0, 0, 200, 100), "loop", 2, delegate { loops++; });
+		screen.addAnimatedComponentGroup(grp);
+		screen.showScreen();
+
+		grp.goToAndStop(EAnimationState.MAIN_LOOP, 2);
+		Frames(10);
+		Assert.Equal(0, loops);
+		Assert.Equal(new Rect(-100, 0, 200, 100), grp.stripBox);
+
+		grp.goToAndPlay(EAnimationState.MAIN_LOOP, 1);
+		Frames(10);
+		Assert.NotEqual(0, loops);
 	}
 }

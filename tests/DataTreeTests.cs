@@ -25,6 +25,8 @@ public class GameItem_DataTreeTest : GameItem
 	public List<string> received = new List<string>();
 
 	public override void receiveEvent(TreeItem eventTreeItem) { received.Add(eventTreeItem.getItem("event").Value.String); }
+
+	void OnSceneEvent(GameSceneEvent evt) { received.Add(evt.eventType); }
 }
 
 /// <summary>The data tree: paths, XML, merge and overlay, the typed store, events, updates and saving.</summary>
@@ -69,7 +71,7 @@ public class DataTreeTests : GameTest
 	[Fact]
 	public void XmlMakesTypedItemsValuesAndAttributeItems()
 	{
-		LoadXml("<facades><rec type=\"DataTreeTestFacade\" value=\"7\" mode=\"fast\"><speed value=\"1.5\"/></rec>"
+		LoadXml("<facades><rec type=\"DataTreeTestFacade\" value=\"7\" mode=\"fast\"><speed value=\"1.5\"/><greeting value=\"Olá, café\"/></rec>"
 			+ "<list><do value=\"a\"/><do value=\"b\"/></list></facades>");
 
 		Assert.IsType<DataTreeTestFacade>(item("facades.rec"));
@@ -77,6 +79,7 @@ public class DataTreeTests : GameTest
 		Assert.True(item("facades.rec.mode").isAttribute);
 		Assert.Equal("fast", item("facades.rec.mode").Value.String);
 		Assert.Equal(1.5f, item("facades.rec.speed").Value.Float);
+		Assert.Equal("Olá, café", item("facades.rec.greeting").Value.String);
 		Assert.Equal(new[] { "a", "b" }, item("facades.list").items.Select(i => i.Value.String));
 	}
 
@@ -133,6 +136,8 @@ public class DataTreeTests : GameTest
 		Assert.Equal("first", rec.received.Single().getItem("event").Value.String);
 		Assert.Same(sceneItem, rec.received.Single().getItem("who").Value.GameItem);
 		Assert.Equal(new[] { "second" }, sceneItem.received);
+		scene.triggerEvent(go, "wave", typeof(GameItem));
+		Assert.Equal(new[] { "second", "wave" }, sceneItem.received);
 
 		TreeItem nested = item("facades.rec").getItem("inner", TreeItem.CreationMode.Create, false, "DataTreeTestFacade");
 		TreeItem evt = TreeItem.createTreeItem("evt");

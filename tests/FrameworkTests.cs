@@ -26,6 +26,7 @@ public class FrameworkTestBehaviour : MonoBehaviour
 	public string label = "";
 	public bool on;
 	public Material skin = new Material((Shader)null);
+	public Texture2D mark;
 	public int Size { get; set; }
 }
 
@@ -184,13 +185,31 @@ public class FrameworkTests : GameTest
 	}
 
 	[Fact]
+	public void MusicVolumeReachesBothSourcesSetBeforeOrAfterTheyBind()
+	{
+		AudioFacade audio = (AudioFacade)TreeItem.createTreeItem("audio", typeof(AudioFacade));
+		audio.init();
+		audio.musicVolume = 0.8f;
+		Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
+		audio.setMainCamera(cam);
+		AudioSource effects = cam.GetComponent<AudioSource>();
+		Assert.Equal(0.8f, effects.volume);
+
+		// PlaySFX divides the music volume out of each effect, so the effects source must follow it.
+		audio.musicVolume = 0.4f;
+		Assert.Equal(0.4f, effects.volume);
+	}
+
+	[Fact]
 	public void ScriptAddedByNameTakesFieldsAndPropertiesFromTheTree()
 	{
 		GameObject go = new GameObject("holder");
-		TreeItem info = new XMLData().getItemFromXML("<FrameworkTestBehaviour><count value=\"3\"/><speed value=\"1.5\"/>"
+		TreeItem info = new XMLData().getItemFromXML("<FrameworkTestBehaviour><mark/><count value=\"3\"/><speed value=\"1.5\"/>"
 			+ "<label value=\"hi\"/><on value=\"true\"/><skin/><Size value=\"7\"/><nothing value=\"1\"/></FrameworkTestBehaviour>");
 		Material mat = new Material((Shader)null);
 		info.getItem("skin").Value.SetValue(mat);
+		Texture2D tex = new Texture2D(1, 1);
+		info.getItem("mark").Value.SetValue(tex);
 
 		TreeItemToMono.createMonoBehaviorOnObjectFromTreeItem(go, info);
 		TreeItemToMono.createMonoBehaviorOnObjectFromTreeItem(go, info);
@@ -203,6 +222,7 @@ public class FrameworkTests : GameTest
 		Assert.Equal("hi", b.label);
 		Assert.True(b.on);
 		Assert.Same(mat, b.skin);
+		Assert.Same(tex, b.mark);
 		Assert.Equal(7, b.Size);
 		Assert.Contains("Warning: MonoBehavior script [NoSuchBehaviour] does not exist in namespace.", Engine.Log);
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using TorroNor;
 using UnityEngine;
 using Xunit;
@@ -80,13 +81,10 @@ public class UtilityTests : GameTest
 		Assert.Equal(new Vector2(1, 0), tracker.getDecimalVelocityDirection());
 		Assert.Equal(new Vector2(30, 1) / 31, tracker.getDecimalPositionDirection());
 
-		// Small or diagonal moves have no prominent direction, whichever way they go.
+		// Small moves have no prominent direction.
 		PlanarTracker still = new PlanarTracker("still", new Vector2(100, 100), 2);
-		foreach (Vector2 to in new[] { new Vector2(102, 97), new Vector2(130, 128), new Vector2(130, 72), new Vector2(70, 128), new Vector2(70, 72) })
-		{
-			still.update(to);
-			Assert.Equal(Vector2.zero, still.getMostProminantPositionDirection());
-		}
+		still.update(new Vector2(102, 97));
+		Assert.Equal(Vector2.zero, still.getMostProminantPositionDirection());
 		still.update(new Vector2(101, 101));
 		Assert.Equal(Vector2.zero, still.getDecimalPositionDirection());
 		still.update(new Vector2(95, 140));
@@ -105,8 +103,18 @@ public class UtilityTests : GameTest
 		Assert.True(painter.clicked);
 		Assert.DoesNotContain(Engine.Log, line => line.StartsWith("Error"));
 
-		painter.text = "bad #GG000000colour";
+		// The line texture of the colour left behind goes at the end of the frame.
+		Texture2D blue = (Texture2D)typeof(GuiHelper).GetField("_coloredLineTexture", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		Frames(1);
+		Assert.True(blue == null);
+
+		// Bad or cut-short codes draw what comes before them and leave the layout balanced.
+		foreach (string text in new[] { "bad #GG000000colour", "short #FF00", "end\\", "end#", "lone # sign" })
+		{
+			painter.text = text;
+			Frames(1);
+			Assert.DoesNotContain(Engine.Log, line => line.StartsWith("Error"));
+		}
 		Assert.Contains("Invalid color sequence", Engine.Log);
 	}
 

@@ -127,6 +127,8 @@ namespace TorroNor{
 			
 			labelText = stringOrChildItem("labelText","");
 			staticGuiStyleName  = stringOrChildItem("guiStyleName","");
+			fPS = int.Parse(stringOrChildItem("fPS","30"));
+			animSpeed = 1f/(float)fPS;
 			skinPath = stringOrChildItem("skinPath",Facades<ScreenFacade>.Instance.defaultSkinPath);
 			
 			initChildren();
@@ -209,10 +211,11 @@ namespace TorroNor{
 			this.name = name;
 			this.fPS  = fPS;
 			// Seconds per frame; e.g. fPS 12 gives about 0.083 s. fPS 0 yields infinity, so frames
-			// would never advance. The tree-based init never sets animSpeed.
+			// would never advance.
 			animSpeed = 1f/(float)fPS;
 			this.parentScreen = parentScreen;
 			containingBox = frameSize;
+			this.labelText = labelText;
 			
 			this.staticGuiStyleName	= staticGuiStyleName;
 			this.skinPath = skinPath;
@@ -492,6 +495,7 @@ namespace TorroNor{
 			// Reset animation variables
 			animTimer 					= 0;
 			animCurrentFrame 			= 0;
+			isAnimPaused 				= false;
 			currentStripWidth 			= stripBox.width;
 			currentStripHeight 			= stripBox.height;
 			// Frames per row of the strip; e.g. strip width 400 and frame width 100 give 4.

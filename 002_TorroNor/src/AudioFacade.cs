@@ -27,7 +27,7 @@ namespace TorroNor
             set 
             {
                 // Goes through setMusicVolume, so the value is clamped to [0.02, 1] and also
-                // pushed to the music source.
+                // pushed to the music and effects sources.
                 setMusicVolume(value);
             }
         }
@@ -160,7 +160,8 @@ namespace TorroNor
              // Mathf.Max(0.02f, ...) because bugs produced when volume is 0 or 1
             volume = Mathf.Min(1f, Mathf.Max(0.02f, volume));
             musicVolumeTreeItem.Value.Float = volume;
-            primaryMusicSource.volume = volume;
+            if (primaryMusicSource != null) primaryMusicSource.volume = volume;
+            if (primaryAudioSource != null) primaryAudioSource.volume = volume;
         }
 
         public void setMute(bool isMute)

@@ -170,6 +170,7 @@ public class ButtonSuperclass : TreeItem
 		forceOverStyle = new GUIStyle(buttonSkin.button);
 		forceNormalStyle = new GUIStyle(buttonSkin.button);
 		lockedStyle = new GUIStyle(buttonSkin.button);
+		defaultStyle = null;
 		
 		foreach (GUIStyle style in buttonSkin.customStyles)
 		{
@@ -379,7 +380,7 @@ public class ButtonSuperclass : TreeItem
 			
 			Rect outsideBox = containingBox;
 			Rect emphasisRect = 
-				new Rect(outsideBox.x - newSize.x * (variableScale - 1)/2, outsideBox.y - newSize.y * (variableScale - 1)/2,
+				new Rect(outsideBox.x - outsideBox.width * (variableScale - 1)/2, outsideBox.y - outsideBox.height * (variableScale - 1)/2,
 						newSize.x, newSize.y);
 		
 			// The emphasis look comes from the skin's custom style named "emphasisStyle".

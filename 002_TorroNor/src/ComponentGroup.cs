@@ -167,6 +167,7 @@ public class ComponentGroup : TreeItem
 		this.name = name;
 		this.parentScreen = parentScreen;
 		containingBox = box;
+		this.labelText = labelText;
 		this.guiStyleName = guiStyleName;
 		this.skinPath = skinPath;
 

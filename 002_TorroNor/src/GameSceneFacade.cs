@@ -247,7 +247,7 @@ namespace TorroNor
 			{
 				GameItemReference gameItemReference = child as GameItemReference;
 				GameItem gameItem = gameItemReference.Value.GameItem;
-				if(gameItem.GetType().IsAssignableFrom(type))
+				if(type.IsAssignableFrom(gameItem.GetType()))
 				{
 					gameItem.gameObject.SendMessage("OnSceneEvent", new GameSceneEvent(caller,eventType), SendMessageOptions.DontRequireReceiver);
 				}

@@ -6,7 +6,7 @@ namespace TorroNor
     {
         /// <summary>
         /// One cached 1×1 texture, reused while calls keep the same colour. Each change of colour
-        /// builds a new one.
+        /// destroys it and builds a new one.
         /// </summary>
         private static Texture2D _coloredLineTexture;
         private static Color _coloredLineColor;
@@ -21,6 +21,7 @@ namespace TorroNor
             if (_coloredLineTexture == null || _coloredLineColor != color)
             {
                 _coloredLineColor = color;
+                if (_coloredLineTexture != null) Object.Destroy(_coloredLineTexture);
                 _coloredLineTexture = new Texture2D(1, 1);
                 _coloredLineTexture.SetPixel(0, 0, _coloredLineColor);
                 _coloredLineTexture.wrapMode = TextureWrapMode.Repeat;

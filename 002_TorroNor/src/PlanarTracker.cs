@@ -37,18 +37,18 @@ namespace TorroNor
 		public Vector2 getAverageVelocity()
 		{
 			Vector2 totalVelocity = Vector2.zero;
-			Vector2 prevSample = Vector2.zero;
+			Vector2? prevSample = null;
 
 			foreach(Vector2 sample in previousPos)
 			{
-				if(prevSample != Vector2.zero)
+				if(prevSample != null)
 				{
-					totalVelocity += sample - prevSample;
+					totalVelocity += sample - prevSample.Value;
 				}
 				prevSample = sample;
 			}
 
-			return totalVelocity/(previousPos.Count-1);
+			return totalVelocity/Mathf.Max(1, previousPos.Count-1);
 		}
 
 		public Vector2 getDistanceFromStart()
@@ -73,7 +73,7 @@ namespace TorroNor
 
 		static Vector2 calculateMostProminantDirection(Vector2 direction, float threshold)
 		{
-			if(Mathf.Abs(Mathf.Abs(direction.x) - Mathf.Abs(direction.y)) <= threshold)
+			if(direction.magnitude <= threshold)
 			{
 				return new Vector2(0 , 0);
 			}

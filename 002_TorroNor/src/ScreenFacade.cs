@@ -155,7 +155,7 @@ namespace TorroNor
 			foreach (TreeItem item in items)
 			{
 				ScreenSuperclass screen = item as ScreenSuperclass;
-				if (screen != null)
+				if (screen != null && screen.IdEquals(screenName))
 				{
 					screen.specialAction (specialAction);
 				}

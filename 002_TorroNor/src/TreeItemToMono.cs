@@ -77,13 +77,13 @@ namespace TorroNor
 				return true;
 			case TypeCode.Char:
 			case TypeCode.String:
-				fieldInfo.SetValue(script, propertyInfoTreeItem.Value.String, null);
+				fieldInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.String, Type.GetTypeCode(type)), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Decimal:
 			case TypeCode.Double:
 			case TypeCode.Single:
-				fieldInfo.SetValue(script, propertyInfoTreeItem.Value.Float, null);
+				fieldInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.Float, Type.GetTypeCode(type)), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Int16:
@@ -92,7 +92,7 @@ namespace TorroNor
 			case TypeCode.UInt32:
 			case TypeCode.Int64:
 			case TypeCode.UInt64:
-				fieldInfo.SetValue(script, propertyInfoTreeItem.Value.Int, null);
+				fieldInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.Int, Type.GetTypeCode(type)), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			default:
@@ -115,9 +115,8 @@ namespace TorroNor
 				return false;
 			}
 
-			// As with properties, the type comes from the current value. A field holding null
-			// throws here, and nothing catches it.
-			Type type = fieldInfo.GetValue(script).GetType();
+			// The type comes from the field's declaration, so a field holding null is set too.
+			Type type = fieldInfo.FieldType;
 			switch(Type.GetTypeCode(type))
 			{
 			case TypeCode.Boolean:
@@ -126,13 +125,13 @@ namespace TorroNor
 				return true;
 			case TypeCode.Char:
 			case TypeCode.String:
-				fieldInfo.SetValue(script, fieldInfoTreeItem.Value.String);
+				fieldInfo.SetValue(script, Convert.ChangeType(fieldInfoTreeItem.Value.String, Type.GetTypeCode(type)));
 				Debug.Log ("Field [" + fieldInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Decimal:
 			case TypeCode.Double:
 			case TypeCode.Single:
-				fieldInfo.SetValue(script, fieldInfoTreeItem.Value.Float);
+				fieldInfo.SetValue(script, Convert.ChangeType(fieldInfoTreeItem.Value.Float, Type.GetTypeCode(type)));
 				Debug.Log ("Field [" + fieldInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Int16:
@@ -141,7 +140,7 @@ namespace TorroNor
 			case TypeCode.UInt32:
 			case TypeCode.Int64:
 			case TypeCode.UInt64:
-				fieldInfo.SetValue(script, fieldInfoTreeItem.Value.Int);
+				fieldInfo.SetValue(script, Convert.ChangeType(fieldInfoTreeItem.Value.Int, Type.GetTypeCode(type)));
 				Debug.Log ("Field [" + fieldInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			default:

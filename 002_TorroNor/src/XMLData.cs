@@ -48,6 +48,8 @@ namespace TorroNor
 						switch(res[0])
 						{
 						case "config":
+							if(res.Length < 2 || res[1].Length == 0)
+								break;
 							//Try load external XML first. If fails, at the end of it, load internal config/options
 							hasUsedExternalConfig = true;
 							if(res[1][0] == '<')
@@ -154,7 +156,7 @@ namespace TorroNor
 		/// </param>
 		public TreeItem getItemFromXML(string xmlString)
 		{
-			ASCIIEncoding encoding = new ASCIIEncoding();
+			UTF8Encoding encoding = new UTF8Encoding();
 			byte[] byteArray = encoding.GetBytes(xmlString);      
 			System.IO.MemoryStream stream = new System.IO.MemoryStream(byteArray);          
 			XmlTextReader reader = new XmlTextReader(stream);  
@@ -292,8 +294,10 @@ namespace TorroNor
 			{
 				return TreeItem.createTreeItem("blank");
 			}
-			XmlTextReader reader = new XmlTextReader(xmlPath);
-			return getXMLStreamAsTreeItem(reader);
+			using(XmlTextReader reader = new XmlTextReader(xmlPath))
+			{
+				return getXMLStreamAsTreeItem(reader);
+			}
 		}
 		/// <summary>
 		/// Converts XML stream into a TreeItem
@@ -346,8 +350,15 @@ namespace TorroNor
 							break;
 						case "type":
 							TreeItem typeChangeItem = parentItem;
-							lastParent.removeItem(typeChangeItem);
-							parentItem = lastParent.getItem(typeChangeItem.getId(),TreeItem.CreationMode.Create,false,reader.Value);
+							if(lastParent == null)
+							{
+								top = parentItem = TreeItem.createTreeItem(typeChangeItem.getId(),reader.Value);
+							}
+							else
+							{
+								lastParent.removeItem(typeChangeItem);
+								parentItem = lastParent.getItem(typeChangeItem.getId(),TreeItem.CreationMode.Create,false,reader.Value);
+							}
 							parentItem.saveRule = typeChangeItem.saveRule;
 							parentItem.doBubbleSort = typeChangeItem.doBubbleSort;
 							parentItem.Value.copyFieldsFrom(typeChangeItem.Value);

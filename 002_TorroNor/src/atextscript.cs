@@ -77,7 +77,7 @@ namespace TorroNor
 
             // Start Drawing
             GUILayout.BeginArea(rect);
-            GUILayout.BeginVertical(GUILayout.ExpandHeight(true), GUILayout.Width(rect.height), GUILayout.MinWidth(rect.height));
+            GUILayout.BeginVertical(GUILayout.ExpandHeight(true), GUILayout.Width(rect.width), GUILayout.MinWidth(rect.width));
             GUILayout.BeginHorizontal(GUILayout.ExpandWidth(true), GUILayout.Width(rect.width), GUILayout.MinWidth(rect.width));
             
             
@@ -115,11 +115,13 @@ namespace TorroNor
                     // Newline encountered
                     if (textSplit[currentWord][character] == '\\')
                     {
-                        if (textSplit[currentWord][character + 1] == 'n')
+                        // A backslash ending the word is followed by nothing and is dropped.
+                        char next = (textSplit[currentWord] + " ")[character + 1];
+                        if (next == 'n')
                         {
                             newline++;
                         }
-                        else if (textSplit[currentWord][character + 1] == '#')
+                        else if (next == '#')
                         {
                             newText += '#';
                         }
@@ -133,24 +135,26 @@ namespace TorroNor
                         // Any '#' code ends the current segment, so the next text is drawn as a
                         // new label with the pending colour or font.
                         makeNewLabel = true;
+                        // The code after '#', padded with spaces when the word ends sooner.
+                        string code = textSplit[currentWord].Substring(character + 1).PadRight(8);
 
                         // Color change
-                        if (textSplit[currentWord][character + 1] == '!')
+                        if (code[0] == '!')
                         {
                             backupColor = GUI.skin.GetStyle("Label").normal.textColor;
                         }
                         // Normal Font
-                        else if (textSplit[currentWord][character + 1] == 'n')
+                        else if (code[0] == 'n')
                         {
                             if (normalFont != null) newFont = normalFont;
                         }
                         // Bold font
-                        else if (textSplit[currentWord][character + 1] == 'x')
+                        else if (code[0] == 'x')
                         {
                             if (boldFont != null) newFont = boldFont;
                         }
                         // Italic Font
-                        else if (textSplit[currentWord][character + 1] == 'i')
+                        else if (code[0] == 'i')
                         {
                             if (italicFont != null) newFont = italicFont;
                         }
@@ -158,12 +162,12 @@ namespace TorroNor
                         else
                         {
                             // Expects exactly eight hex digits after '#', as RRGGBBAA. "#FF000080"
-                            // gives red at alpha 128/255 ≈ 0.5. Any non-hex digit logs a message
-                            // and stops drawing the rest of the text.
-                            string strRed = textSplit[currentWord].Substring(character + 1, 2);
-                            string strGreen = textSplit[currentWord].Substring(character + 3, 2);
-                            string strBlue = textSplit[currentWord].Substring(character + 5, 2);
-                            string strAlpha = textSplit[currentWord].Substring(character + 7, 2);
+                            // gives red at alpha 128/255 ≈ 0.5. Any non-hex digit, or fewer than
+                            // eight, logs a message and stops drawing the rest of the text.
+                            string strRed = code.Substring(0, 2);
+                            string strGreen = code.Substring(2, 2);
+                            string strBlue = code.Substring(4, 2);
+                            string strAlpha = code.Substring(6, 2);
                             
                             float red = (HexStringToInt(strRed)) / 255.0f;
                             float green = (HexStringToInt(strGreen)) / 255.0f;
@@ -173,6 +177,9 @@ namespace TorroNor
                             if (red < 0 || green < 0 || blue < 0 || alpha < 0)
                             {
                                 Debug.Log("Invalid color sequence");
+                                GUILayout.EndHorizontal();
+                                GUILayout.EndVertical();
+                                GUILayout.EndArea();
                                 return;
                             }
 

@@ -122,22 +122,24 @@ namespace UnityEngine
 			Input.clickPending = true;
 		}
 
-		/// <summary>The key goes down and up in the next frame. Backspace also types '\b'.</summary>
-		public static void PressKey(KeyCode key)
+		/// <summary>The key goes down in the next frame and up that many frames later. Backspace also
+		/// types '\b'.</summary>
+		public static void PressKey(KeyCode key, int frames = 1)
 		{
 			Input.keys.Add(key);
+			Input.releases[key] = Time.frameCount + 1 + frames;
 			if (key == KeyCode.Backspace) Input.inputString += "\b";
 		}
 
 		/// <summary>Text typed in the next frame; the focused TextField takes it.</summary>
 		public static void Type(string text) { Input.inputString += text; }
 
-		/// <summary>A prefab: a game object with a Renderer that is an asset, not in the scene.
+		/// <summary>A prefab: a game object with a Renderer and a blank material that is an asset, not in the scene.
 		/// Instantiate puts copies of it in the scene.</summary>
 		public static GameObject Prefab(string name)
 		{
 			GameObject go = new GameObject(name, true);
-			go.AddComponent(typeof(Renderer));
+			((Renderer)go.AddComponent(typeof(Renderer))).material = new Material((Shader)null);
 			return go;
 		}
 
@@ -161,6 +163,7 @@ namespace UnityEngine
 			Input.guiMouse = Vector2.zero;
 			Input.clickPending = false;
 			Input.keys.Clear();
+			Input.releases.Clear();
 			Input.inputString = "";
 			Application.loadedLevelName = Application.dataPath = Application.srcValue = "";
 			Application.isWebPlayer = false;
@@ -190,6 +193,7 @@ namespace UnityEngine
 		internal static Vector2 guiMouse;
 		internal static bool clickPending;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		internal static Dictionary<KeyCode, int> releases = new Dictionary<KeyCode, int>();
 
 		/// <summary>Pixels from the bottom left of the screen.</summary>
 		public static Vector3 mousePosition { get { return new Vector3(guiMouse.x, Screen.height - guiMouse.y, 0); } }
@@ -198,7 +202,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return button == 0 && clickPending; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { int frame; return releases.TryGetValue(key, out frame) && frame == Time.frameCount; }
 	}
 
 	public enum KeyCode

@@ -222,17 +222,25 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption { }
 
-	/// <summary>Layout calls place nothing.</summary>
+	/// <summary>Layout calls place nothing; they only count the areas and groups left open.</summary>
 	public static class GUILayout
 	{
 		static readonly GUILayoutOption option = new GUILayoutOption();
+		static int open;
 
-		public static void BeginArea(Rect screenRect) { }
-		public static void EndArea() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
+		/// <summary>After each OnGUI: the engine logs an error when its layout calls were unbalanced.</summary>
+		internal static void EndOnGUI()
+		{
+			if (open != 0) Debug.LogError("GUI Error: You are pushing more GUIClips than you are popping. Make sure they are balanced.");
+			open = 0;
+		}
+
+		public static void BeginArea(Rect screenRect) { open++; }
+		public static void EndArea() { open--; }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { open++; }
+		public static void EndHorizontal() { open--; }
+		public static void BeginVertical(params GUILayoutOption[] options) { open++; }
+		public static void EndVertical() { open--; }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void Space(float pixels) { }
 		public static void FlexibleSpace() { }
