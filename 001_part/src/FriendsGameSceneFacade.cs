@@ -364,6 +364,10 @@ public class FriendsGameSceneFacade : GameSceneFacade
                                 dispatchEvent(tmpString);
                             }
                         }
+                        else
+                        {
+                            isOverAnItem = false;
+                        }
                     }
                     break;
 
@@ -382,6 +386,10 @@ public class FriendsGameSceneFacade : GameSceneFacade
                             audioFacade.PlaySFX("rollover_bedroom");
                         }
                         isOverAnItem = true;
+                    }
+                    else
+                    {
+                        isOverAnItem = false;
                     }
 
                     if (Input.GetMouseButton(0))
