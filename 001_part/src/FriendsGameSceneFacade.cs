@@ -773,7 +773,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
             temp.LoadXml(LegoAPI.Instance.xmlStringGameLoaded);
 
             XmlNode data = temp.FirstChild;
-            if (data != null && data["carouselItemsOwned"] != null)
+            if (data["carouselItemsOwned"] != null)
             {
                 loggedInState = data["carouselItemsOwned"].OuterXml;
                 Facades<CarouselFacade>.Instance.loadOwnedItems(data["carouselItemsOwned"].OuterXml);

@@ -140,7 +140,7 @@ public class GameItem_Girl : GameItem {
 				meshShoes.Add(obj);
 			} else if (objName == "F_" || obj.name == "Head"){
 				obj.active = true;
-				obj.renderer.materials = new Material[] { new Material(Shader.Find(friendsShaderName)), new Material(Shader.Find(friendsShaderName)), new Material(Shader.Find(friendsShaderName)) };
+				obj.renderer.materials = new Material[] { new Material(obj.renderer.material), new Material(obj.renderer.material), new Material(obj.renderer.material) };
 				obj.renderer.materials[0].shader = Shader.Find(friendsShaderName);
 				obj.renderer.materials[1].shader = Shader.Find(friendsShaderName);
 				obj.renderer.materials[2].shader = Shader.Find(friendsShaderName);
