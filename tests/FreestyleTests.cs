@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7, job 2: freestyle, played from the main menu into the Bedroom (Levels.Bedroom) with the
+/// Freestyle, played from the main menu into the Bedroom (Levels.Bedroom) with the
 /// account service signed in.
 /// </summary>
 public class FreestyleTests : GameTest

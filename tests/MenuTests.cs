@@ -5,7 +5,7 @@ using TorroNor;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu in the garden played through clicks (issue 7, jobs 3 to 6): the sign-in prompt,
+/// <summary>The menu in the garden played through clicks: the sign-in prompt,
 /// the unlock code, the HUD's buttons and the garden's items (Levels.FrontGarden).</summary>
 public class MenuTests : GameTest
 {

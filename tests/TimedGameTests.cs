@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7, job 1: the timed game, played from the main menu into the Bedroom (Levels.Bedroom)
+/// The timed game, played from the main menu into the Bedroom (Levels.Bedroom)
 /// with the account service signed in and 100 in the account.
 /// </summary>
 public class TimedGameTests : GameTest

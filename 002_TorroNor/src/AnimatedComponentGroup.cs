@@ -128,7 +128,7 @@ namespace TorroNor{
 			labelText = stringOrChildItem("labelText","");
 			staticGuiStyleName  = stringOrChildItem("guiStyleName","");
 			fPS = int.Parse(stringOrChildItem("fPS","30"));
-			animSpeed = 1f/(float)fPS;
+			animSpeed = 1f/fPS;
 			skinPath = stringOrChildItem("skinPath",Facades<ScreenFacade>.Instance.defaultSkinPath);
 			
 			initChildren();
@@ -165,31 +165,31 @@ namespace TorroNor{
 					addInputTextfield((InputTextFieldSuperclass)item);
 				}
 				else {
-					TreeItem tmRect = item.getItem("stripRect");
-					TreeItem tmGuiStyle = item.getItem("stripGuiStyleName");
-					TreeItem tmNumFrames = item.getItem("numFrames");
+					TreeItem stripRectItem = item.getItem("stripRect");
+					TreeItem stripStyleItem = item.getItem("stripGuiStyleName");
+					TreeItem numFramesItem = item.getItem("numFrames");
 					
 					// A strip needs all three children; items missing any, or with an unrecognised
 					// id, are ignored without notice.
-					if(tmRect != null && tmGuiStyle != null && tmNumFrames != null) {
+					if(stripRectItem != null && stripStyleItem != null && numFramesItem != null) {
 						switch(item.getId()) {
 						case "Intro":
 							addAnimation(EAnimationState.INTRO,
-								tmRect.Value.Rect,
-								tmGuiStyle.Value.String,
-								tmNumFrames.Value.Int);
+								stripRectItem.Value.Rect,
+								stripStyleItem.Value.String,
+								numFramesItem.Value.Int);
 							break;
 						case "MainLoop":
 							addAnimation(EAnimationState.MAIN_LOOP,
-								tmRect.Value.Rect,
-								tmGuiStyle.Value.String,
-								tmNumFrames.Value.Int);
+								stripRectItem.Value.Rect,
+								stripStyleItem.Value.String,
+								numFramesItem.Value.Int);
 							break;
 						case "Outro":
 							addAnimation(EAnimationState.OUTRO,
-								tmRect.Value.Rect,
-								tmGuiStyle.Value.String,
-								tmNumFrames.Value.Int);
+								stripRectItem.Value.Rect,
+								stripStyleItem.Value.String,
+								numFramesItem.Value.Int);
 							break;
 						}
 					}
@@ -212,7 +212,7 @@ namespace TorroNor{
 			this.fPS  = fPS;
 			// Seconds per frame; e.g. fPS 12 gives about 0.083 s. fPS 0 yields infinity, so frames
 			// would never advance.
-			animSpeed = 1f/(float)fPS;
+			animSpeed = 1f/fPS;
 			this.parentScreen = parentScreen;
 			containingBox = frameSize;
 			this.labelText = labelText;
@@ -649,10 +649,10 @@ namespace TorroNor{
 			foreach(ComponentGroup item in componentGroups) {
 				if(item.isVisible)
 					{
-					ButtonSuperclass buton = item.getButtonOver(absPos);
+					ButtonSuperclass button = item.getButtonOver(absPos);
 				
-					if(buton != null)
-						return buton;
+					if(button != null)
+						return button;
 					}
 			}
 			
@@ -660,10 +660,10 @@ namespace TorroNor{
 			foreach(AnimatedComponentGroup item in animatedComponentGroups) {
 				if(item.isVisible) {
 				
-				ButtonSuperclass buton = item.getButtonOver(absPos);
+				ButtonSuperclass button = item.getButtonOver(absPos);
 				
-				if(buton != null)
-					return buton;
+				if(button != null)
+					return button;
 				}
 			}
 			
@@ -693,9 +693,8 @@ namespace TorroNor{
 			GUI.skin = gSkin;
 			
 			if(hasAddedEmphasis) {
-				Rect emphasis = containingBox;
 				// Grows the box by 20%, centred: e.g. 100x50 at (10,10) becomes 120x60 at (0,5).
-				Rect emphasisPos = new Rect(emphasis.x-(containingBox.width*0.1f), containingBox.y-(containingBox.height*0.1f), containingBox.width*1.2f, containingBox.height*1.2f);
+				Rect emphasisPos = new Rect(containingBox.x-(containingBox.width*0.1f), containingBox.y-(containingBox.height*0.1f), containingBox.width*1.2f, containingBox.height*1.2f);
 				GUI.Label(emphasisPos, "", guiStyleName);	
 			}
 			

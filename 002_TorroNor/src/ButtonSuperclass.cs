@@ -44,7 +44,7 @@ public class ButtonSuperclass : TreeItem
 	private ReturnFunction onButtonPress;
 	
 	private bool hasAddedEmphasis = false;
-	private float emphasisPulsarDegrees = 0;
+	private float emphasisPulsePhase = 0;
 	private bool mouseInside = false;
 
 	private float moveX = 0;
@@ -210,13 +210,13 @@ public class ButtonSuperclass : TreeItem
 		// initLocalisation.
 		if (parent is ComponentGroup)
 		{
-			parentComponentGroup = (ComponentGroup)parent as ComponentGroup;
+			parentComponentGroup = parent as ComponentGroup;
 			groupName = parentComponentGroup.name;
 		    screenName = parentComponentGroup.parentScreen.screenName;
 		}
 		else if (parent is AnimatedComponentGroup)
 		{
-			parentAnimatedComponentGroup = (AnimatedComponentGroup)parent as AnimatedComponentGroup;
+			parentAnimatedComponentGroup = parent as AnimatedComponentGroup;
 			groupName = parentAnimatedComponentGroup.name;
 		    screenName = parentAnimatedComponentGroup.parentScreen.screenName;	
 		}
@@ -335,13 +335,13 @@ public class ButtonSuperclass : TreeItem
 		isMoving = true;
 		moveX = xPos;
 		moveY = yPos;
-		float a = Mathf.Abs(this.containingBox.x - xPos);
-		float b = Mathf.Abs(this.containingBox.y - yPos);
-		// When x is shorter, b is larger and not zero, so the division is defined.
-		moveSpeedX = (a<b)?a/b * speed:speed;
+		float distanceX = Mathf.Abs(this.containingBox.x - xPos);
+		float distanceY = Mathf.Abs(this.containingBox.y - yPos);
+		// When x is shorter, distanceY is larger and not zero, so the division is defined.
+		moveSpeedX = (distanceX<distanceY)?distanceX/distanceY * speed:speed;
 		// With no distance on either axis both speeds become speed and the tween ends on the next
 		// update.
-		moveSpeedY = (a<b)?speed:((a > 0) ? b/a * speed : speed);
+		moveSpeedY = (distanceX<distanceY)?speed:((distanceX > 0) ? distanceY/distanceX * speed : speed);
 	}
 	
 	public void addEmphasis()
@@ -375,7 +375,7 @@ public class ButtonSuperclass : TreeItem
 		if (hasAddedEmphasis)
 		{			
 			// Scale swings between 1 and 1 + pulseVariance, that is 1.0 to 1.15.
-			float variableScale = 1 + pulseVariance/2 + pulseVariance/2 * Mathf.Sin(emphasisPulsarDegrees);
+			float variableScale = 1 + pulseVariance/2 + pulseVariance/2 * Mathf.Sin(emphasisPulsePhase);
 			Vector2 newSize = new Vector2(containingBox.width * variableScale, containingBox.height * variableScale);
 			
 			Rect outsideBox = containingBox;
@@ -398,7 +398,7 @@ public class ButtonSuperclass : TreeItem
 			GUI.SetNextControlName(name);
 			
 			if(GUI.Button(containingBox, labelText, 
-	            (doForceNormal == true) ? forceNormalStyle : ((doForceOver==true) ? forceOverStyle : ((defaultStyle == null) ? buttonSkin.button : defaultStyle))))
+	            doForceNormal ? forceNormalStyle : (doForceOver ? forceOverStyle : ((defaultStyle == null) ? buttonSkin.button : defaultStyle))))
 	        {
 				buttonPressed();
 	        }
@@ -427,7 +427,7 @@ public class ButtonSuperclass : TreeItem
 	{		
 		if (hasAddedEmphasis)
 		{
-			emphasisPulsarDegrees += pulseSpeed;
+			emphasisPulsePhase += pulseSpeed;
 		}
 		
 		if (!isMoving)

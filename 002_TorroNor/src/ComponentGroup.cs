@@ -423,9 +423,8 @@ public class ComponentGroup : TreeItem
 		{
 			// Draws a box 20% larger centred on the group: for a 100x50 box at (0,0) the emphasis
 			// rect is (-10,-5,120,60).
-			Rect outsideBox = containingBox;
 			Rect emphasisRect = 
-				new Rect(outsideBox.x - containingBox.width * 0.1f, containingBox.y - containingBox.height * 0.1f,
+				new Rect(containingBox.x - containingBox.width * 0.1f, containingBox.y - containingBox.height * 0.1f,
 				containingBox.width * 1.2f, containingBox.height * 1.2f
 				);
 
@@ -580,13 +579,12 @@ public class ComponentGroup : TreeItem
 		// Clamped to 0..1 so an overrun frame lands exactly on the end rect instead of past it.
 		ratio = Mathf.Max(0, Mathf.Min(1, ratio));
 			
-		Rect lerp = new Rect() {
+		return new Rect() {
 			x = start.x + (end.x - start.x) * ratio,
 			y = start.y + (end.y - start.y) * ratio,
 			width = start.width + (end.width - start.width) * ratio,
 			height = start.height + (end.height - start.height) * ratio
 		};
-		return lerp;
 	}
 	
 	/// <summary>

@@ -32,13 +32,12 @@ namespace TorroNor
 
         public static void DrawLineStretched(Vector2 lineStart, Vector2 lineEnd, Texture2D texture, int thickness)
         {
-            Vector2 d = lineEnd - lineStart;
-            // 57.2957795 is 180/π, converting radians to degrees. Atan only covers ±90°, so 180 is
-            // added for lines pointing left.
-            float offset = 57.2957795f * Mathf.Atan(d.y / d.x);
-            if (d.x < 0)
+            Vector2 lineVector = lineEnd - lineStart;
+            // Atan only covers ±90°, so 180 is added for lines pointing left.
+            float angle = Mathf.Rad2Deg * Mathf.Atan(lineVector.y / lineVector.x);
+            if (lineVector.x < 0)
             {
-                offset += 180;
+                angle += 180;
             }
             if (thickness < 1)
             {
@@ -48,12 +47,12 @@ namespace TorroNor
 
             // thickness / 2 is integer division before Ceil: thickness 3 gives 1 and thickness 4
             // gives 2.
-            int offsetY = (int)Mathf.Ceil((float)(thickness / 2));
+            int thicknessOffset = (int)Mathf.Ceil(thickness / 2);
             // The GUI matrix is rotated around the start point for this draw only and turned back
             // afterwards, so later GUI calls are not rotated.
-            GUIUtility.RotateAroundPivot(offset, lineStart);
-            GUI.DrawTexture(new Rect(lineStart.x, lineStart.y - offsetY, d.magnitude, (float)thickness), texture);
-            GUIUtility.RotateAroundPivot(-offset, lineStart);
+            GUIUtility.RotateAroundPivot(angle, lineStart);
+            GUI.DrawTexture(new Rect(lineStart.x, lineStart.y - thicknessOffset, lineVector.magnitude, thickness), texture);
+            GUIUtility.RotateAroundPivot(-angle, lineStart);
 
 
         }
@@ -69,20 +68,20 @@ namespace TorroNor
         /// </summary>
         public static void DrawLine(Vector2 lineStart, Vector2 lineEnd, Texture2D texture, int thickness)
         {
-            Vector2 d = lineEnd - lineStart;
-            float offset = 57.2957795f * Mathf.Atan(d.y / d.x);
-            if (d.x < 0)
+            Vector2 lineVector = lineEnd - lineStart;
+            float angle = Mathf.Rad2Deg * Mathf.Atan(lineVector.y / lineVector.x);
+            if (lineVector.x < 0)
             {
-                offset += 180;
+                angle += 180;
             }
             if (thickness < 1)
             {
                 thickness = 1;
             }
 
-            int offsetY = (int)Mathf.Ceil((float)(thickness / 2));
-            Rect position = new Rect(lineStart.x, lineStart.y - offsetY, Vector2.Distance(lineStart, lineEnd), (float)thickness);
-            GUIUtility.RotateAroundPivot(offset, lineStart);
+            int thicknessOffset = (int)Mathf.Ceil(thickness / 2);
+            Rect position = new Rect(lineStart.x, lineStart.y - thicknessOffset, Vector2.Distance(lineStart, lineEnd), thickness);
+            GUIUtility.RotateAroundPivot(angle, lineStart);
             GUI.BeginGroup(position);
             int width  = Mathf.RoundToInt(position.width);
             int height = Mathf.RoundToInt(position.height);
@@ -90,11 +89,11 @@ namespace TorroNor
             {
                 for (int j = 0; j < width; j += texture.width)
                 {
-                    GUI.DrawTexture(new Rect((float)j, (float)i, (float)texture.width, (float)texture.height), texture);
+                    GUI.DrawTexture(new Rect(j, i, texture.width, texture.height), texture);
                 }
             }
             GUI.EndGroup();
-            GUIUtility.RotateAroundPivot(-offset, lineStart);
+            GUIUtility.RotateAroundPivot(-angle, lineStart);
 
         }
     }

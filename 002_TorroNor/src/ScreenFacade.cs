@@ -174,7 +174,7 @@ namespace TorroNor
 			int elapsed = Mathf.RoundToInt (Time.deltaTime * 1000f);
 			// doBubbleSort is held off for the loop and then set back to the caller's value. Any
 			// change a screen makes to it during the loop is overwritten.
-			bool setBubbleSort = doBubbleSort;
+			bool savedBubbleSort = doBubbleSort;
 			doBubbleSort = false;
 			foreach (TreeItem item in items)
 			{
@@ -184,12 +184,12 @@ namespace TorroNor
 					screen.update (elapsed);
 				}
 			}
-			doBubbleSort = setBubbleSort;
+			doBubbleSort = savedBubbleSort;
 		}
 
 		public void onGUI()
 		{
-			bool setBubbleSort = doBubbleSort;
+			bool savedBubbleSort = doBubbleSort;
 			doBubbleSort = false;
 			foreach (TreeItem item in items)
 			{
@@ -199,7 +199,7 @@ namespace TorroNor
 					screen.onGUI ();
 				}
 			}
-			doBubbleSort = setBubbleSort;
+			doBubbleSort = savedBubbleSort;
 		}
 	}
 }

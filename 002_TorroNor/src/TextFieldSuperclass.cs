@@ -65,7 +65,7 @@ namespace TorroNor
 			name = stringOrChildItem("name",getId());
 			labelText = stringOrChildItem("labelText","");
 			guiStyleName = stringOrChildItem("guiStyleName","");
-			skinPath = stringOrChildItem("skinPath",TorroNor.Facades<ScreenFacade>.Instance.defaultSkinPath);
+			skinPath = stringOrChildItem("skinPath",Facades<ScreenFacade>.Instance.defaultSkinPath);
 			initChildren();
 		}
 
@@ -125,7 +125,7 @@ namespace TorroNor
 		{
 			if(!isVisible) return;
 			
-			UnityEngine.GUI.skin = FacadeManager.Instance.getItem(skinPath).Value.GUISkin;
+			GUI.skin = FacadeManager.Instance.getItem(skinPath).Value.GUISkin;
 		
 			GUI.SetNextControlName(name);
 			GUI.Label(containingBox,labelText,guiStyleName);

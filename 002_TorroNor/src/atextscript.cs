@@ -24,29 +24,29 @@ namespace TorroNor
         int HexStringToInt(string hexString)
         {
             int ret = 0;
-            int multipler = 1;
+            int multiplier = 1;
 
             hexString = hexString.ToUpper();
-            char[] HEX = hexString.ToCharArray(0, hexString.Length);
+            char[] hexChars = hexString.ToCharArray(0, hexString.Length);
 
             for (int i = hexString.Length - 1; i >= 0; i--)
             {
                 int val = 0;
-                if (HEX[i] >= '0' && HEX[i] <= '9') // A number
+                if (hexChars[i] >= '0' && hexChars[i] <= '9') // A number
                 {
-                    val = HEX[i] - '0';
+                    val = hexChars[i] - '0';
                 }
-                else if (HEX[i] >= 'A' && HEX[i] <= 'F')
+                else if (hexChars[i] >= 'A' && hexChars[i] <= 'F')
                 {
-                    val = HEX[i] - 'A' + 10;
+                    val = hexChars[i] - 'A' + 10;
                 }
                 else
                 {
                     return -1;
                 }
 
-                ret += val * multipler;
-                multipler *= 16;
+                ret += val * multiplier;
+                multiplier *= 16;
             }
 
             return ret;
@@ -197,32 +197,32 @@ namespace TorroNor
                         int switchIndex = 0;
                         // Finds the next code character so the plain run before it is added in one
                         // step.
-                        int index1 = textSplit[currentWord].IndexOf("#", character);
-                        int index2 = textSplit[currentWord].IndexOf("\\", character);
+                        int hashIndex = textSplit[currentWord].IndexOf("#", character);
+                        int backslashIndex = textSplit[currentWord].IndexOf("\\", character);
 
-                        if (index1 != -1)
+                        if (hashIndex != -1)
                         {
-                            if (index2 != -1)
+                            if (backslashIndex != -1)
                             {
-                                if (index1 < index2)
+                                if (hashIndex < backslashIndex)
                                 {
-                                    switchIndex = index1;
+                                    switchIndex = hashIndex;
                                 }
                                 else
                                 {
-                                    switchIndex = index2;
+                                    switchIndex = backslashIndex;
                                 }
                             }
                             else
                             {
-                                switchIndex = index1;
+                                switchIndex = hashIndex;
                             }
                         }
                         else
                         {
-                            if (index2 != -1)
+                            if (backslashIndex != -1)
                             {
-                                switchIndex = index2;
+                                switchIndex = backslashIndex;
                             }
                             else
                             {
@@ -237,7 +237,7 @@ namespace TorroNor
                         }
 
                         // Create new label
-                        if (makeNewLabel == true || newline > 0)
+                        if (makeNewLabel || newline > 0)
                         {
                             GUILayout.Label(newText, style);
                             int trimmed = newText.Length - newText.TrimEnd(new char[]{' '}).Length;
