@@ -69,7 +69,7 @@ namespace TorroNor
 
         // FADE behavior
         private bool isDecrementingMasterVolume;
-        private bool isIncrementingMasteVolume;
+        private bool isIncrementingMasterVolume;
         
         public AudioFacade()
         {
@@ -170,7 +170,7 @@ namespace TorroNor
             // Exactly one fade direction is active at a time. Switching during a fade reverses
             // from the current level: unmuting at 0.6 climbs 0.65, 0.7 and so on.
             isDecrementingMasterVolume = isMute;
-            isIncrementingMasteVolume = !isMute;
+            isIncrementingMasterVolume = !isMute;
         }
 
         public void update()
@@ -183,10 +183,10 @@ namespace TorroNor
                 isDecrementingMasterVolume = AudioListener.volume != 0f;
             }
 
-            if (isIncrementingMasteVolume && AudioListener.volume < 1f)
+            if (isIncrementingMasterVolume && AudioListener.volume < 1f)
             {
                 AudioListener.volume =  Mathf.Min(1f, AudioListener.volume + FADE_SPEED);
-                isIncrementingMasteVolume = AudioListener.volume != 1f;
+                isIncrementingMasterVolume = AudioListener.volume != 1f;
             }
         }
 
@@ -230,21 +230,21 @@ namespace TorroNor
             // Music sits on a child object so GetComponent<AudioSource> on the camera returns the
             // effects source. The child is found by this exact name, so renaming it makes a second
             // child on the next bind.
-            Transform musicSourceGameObject = gameObject.transform.FindChild("Primary Music Source");
-            if (musicSourceGameObject == null)
+            Transform musicSourceTransform = gameObject.transform.FindChild("Primary Music Source");
+            if (musicSourceTransform == null)
             {
-                musicSourceGameObject = new GameObject().transform;
-                musicSourceGameObject.gameObject.name = "Primary Music Source";
-                musicSourceGameObject.transform.position = gameObject.transform.position;
-                musicSourceGameObject.parent = gameObject.transform;
+                musicSourceTransform = new GameObject().transform;
+                musicSourceTransform.gameObject.name = "Primary Music Source";
+                musicSourceTransform.position = gameObject.transform.position;
+                musicSourceTransform.parent = gameObject.transform;
             }
 
             // The legacy audio property returns the object's AudioSource component, or null when
             // it has none.
-            primaryMusicSource = musicSourceGameObject.audio;
+            primaryMusicSource = musicSourceTransform.audio;
             if (primaryMusicSource == null)
             {
-                primaryMusicSource = musicSourceGameObject.gameObject.AddComponent<AudioSource>();
+                primaryMusicSource = musicSourceTransform.gameObject.AddComponent<AudioSource>();
             }
             setPrimaryMusicSource(primaryMusicSource);
 
@@ -320,7 +320,7 @@ namespace TorroNor
             }
         }
 
-        public AudioClip getClip(string Id)
+        public AudioClip getClip(string clipId)
         {
             if (allAudio == null)
             {
@@ -329,7 +329,7 @@ namespace TorroNor
 
             foreach (AudioClip audioClip in allAudio)
             {
-                if (audioClip != null && Id == audioClip.name)
+                if (audioClip != null && clipId == audioClip.name)
                 {
                     return audioClip;
                 }

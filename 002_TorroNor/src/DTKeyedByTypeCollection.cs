@@ -30,9 +30,9 @@ namespace TorroNor
         public int GetIndexForKey<T>()
         {
             int index = 0;
-            foreach(TItem type in this)
+            foreach(TItem item in this)
             {
-                if (type is T)
+                if (item is T)
                 {
                     return index;
                 }
@@ -76,14 +76,14 @@ namespace TorroNor
             return ret;
         }
 
-        protected override void InsertItem(int index, TItem kind)
+        protected override void InsertItem(int index, TItem item)
         {
-            base.InsertItem(index, kind);
+            base.InsertItem(index, item);
         }
 
-        protected override void SetItem(int index, TItem kind)
+        protected override void SetItem(int index, TItem item)
         {
-            base.SetItem(index, kind);
+            base.SetItem(index, item);
         }
 
         /// <summary>

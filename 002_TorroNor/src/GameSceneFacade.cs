@@ -83,10 +83,9 @@ namespace TorroNor
 			
 			foreach( GameObject go in gos)
 			{
-				GameObject parsedObject = go;
 				string prefix = go.name.Split('_')[0];
 
-				parseObject(parsedObject,prefix);
+				parseObject(go,prefix);
 			}
 		}
 		
@@ -162,8 +161,8 @@ namespace TorroNor
 
 		public override void receiveEvent (TreeItem treeItem)
 		{
-			TreeItem eventName = treeItem.getItem("event");
-			string evt = eventName.Value.String;
+			TreeItem eventItem = treeItem.getItem("event");
+			string eventName = eventItem.Value.String;
 
 			Debug.Log("Event received at gameSceneFacade : "+treeItem.getId());
 			TreeItem toId = treeItem.getItem("gameItem");
@@ -182,7 +181,7 @@ namespace TorroNor
 			}else
 			{
 
-			switch(evt)
+			switch(eventName)
 			{
 			//Done in two phases either side of dispatching a postEvent
 			case "changeScene":
@@ -207,8 +206,8 @@ namespace TorroNor
 		public virtual void loadSceneA(TreeItem treeItem)
 		{
 			//data for load item
-			//convention requires game id
-			TreeItem gameId = treeItem.getItem ("game");
+			//whether the new scene is a game
+			TreeItem isGameItem = treeItem.getItem ("game");
 			//convention requires a scene
 			TreeItem sceneNameItem = treeItem.getItem("scene");
 			//maybe request post event
@@ -217,7 +216,7 @@ namespace TorroNor
 			//event logging...
 			UnityEngine.Debug.Log(" LOADING NEW SCENE : "+sceneNameItem.Value.String);
 			sceneId = sceneNameItem.Value.String;
-			nextSceneIsGame = gameId!=null && gameId.Value.Bool;
+			nextSceneIsGame = isGameItem!=null && isGameItem.Value.Bool;
 			//lock the current facade against double activation
 			//from impatient players
 			isLocked = true;

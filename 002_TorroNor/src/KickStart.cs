@@ -259,7 +259,7 @@ namespace TorroNor
 			//if extensions get passed as part of name then off them otherwise will end up /empty_DYNAMIC.png
 			assetName = assetName.Replace("_DYNAMIC", "").Replace("_PREFAB", "");
 
-			System.Type setValueGenericMacro = assetObject.GetType();
+			System.Type assetType = assetObject.GetType();
 
 			// lookUp.<name> records where an asset was first filed. Later assets with the same
 			// name, even from another bundle, are stored at that same path.
@@ -292,7 +292,7 @@ namespace TorroNor
 			{
 				// SetValue<T> is invoked with the asset's runtime type rather than Object, so the
 				// value is stored under its concrete type.
-				System.Reflection.MethodInfo setValueMethod = typeof(Value).GetMethod("SetValue").MakeGenericMethod(new System.Type[] {setValueGenericMacro} );
+				System.Reflection.MethodInfo setValueMethod = typeof(Value).GetMethod("SetValue").MakeGenericMethod(new System.Type[] {assetType} );
 				setValueMethod.Invoke(resaveTreeItem.Value, new object[] {assetObject} );
 			}
 		}		
@@ -311,10 +311,9 @@ namespace TorroNor
 			if (isAnimation)
 			{
 				//this is an animation so save animations/prefix - prefix is last section of url after / and before .
-				string asset = "animation";
 				string prefix = urlToLoad.Remove(urlToLoad.LastIndexOf('.'));
 				prefix = prefix.Remove(0, prefix.LastIndexOf('/') + 1);
-				archivedPath.Append(asset);
+				archivedPath.Append("animation");
 				archivedPath.Append(".");
 				archivedPath.Append(prefix);
 				archivedPath.Append(".");

@@ -75,7 +75,7 @@ namespace TorroNor
 		{
 			if(direction.magnitude <= threshold)
 			{
-				return new Vector2(0 , 0);
+				return Vector2.zero;
 			}
 
 			if( Mathf.Abs(direction.x) > Mathf.Abs(direction.y) )

@@ -50,8 +50,8 @@ namespace TorroNor
 
 		private static bool setPropertyOn(Component script, TreeItem propertyInfoTreeItem, string scriptId)
 		{
-			PropertyInfo fieldInfo = script.GetType().GetProperty(propertyInfoTreeItem.getId());
-			if (fieldInfo == null) 
+			PropertyInfo propertyInfo = script.GetType().GetProperty(propertyInfoTreeItem.getId());
+			if (propertyInfo == null) 
 			{
 				Debug.Log ("Property [" + propertyInfoTreeItem.getId () + "] not found on MonoBehavior script [" + scriptId + "]");
 				return false;
@@ -62,7 +62,7 @@ namespace TorroNor
 			{
 				// The type comes from the current value, not the declaration. A property holding
 				// null throws here and is skipped with false.
-				type = fieldInfo.GetValue(script,null).GetType();
+				type = propertyInfo.GetValue(script,null).GetType();
 			}
 			catch(System.SystemException e)
 			{
@@ -72,18 +72,18 @@ namespace TorroNor
 			switch(Type.GetTypeCode(type))
 			{
 			case TypeCode.Boolean:
-				fieldInfo.SetValue(script, propertyInfoTreeItem.Value.Bool, null);
+				propertyInfo.SetValue(script, propertyInfoTreeItem.Value.Bool, null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Char:
 			case TypeCode.String:
-				fieldInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.String, Type.GetTypeCode(type)), null);
+				propertyInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.String, Type.GetTypeCode(type)), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Decimal:
 			case TypeCode.Double:
 			case TypeCode.Single:
-				fieldInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.Float, Type.GetTypeCode(type)), null);
+				propertyInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.Float, Type.GetTypeCode(type)), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			case TypeCode.Int16:
@@ -92,14 +92,14 @@ namespace TorroNor
 			case TypeCode.UInt32:
 			case TypeCode.Int64:
 			case TypeCode.UInt64:
-				fieldInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.Int, Type.GetTypeCode(type)), null);
+				propertyInfo.SetValue(script, Convert.ChangeType(propertyInfoTreeItem.Value.Int, Type.GetTypeCode(type)), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			default:
 				// Any other type is read through Value.GetValue<T>, using the runtime type of the
 				// current value.
 				MethodInfo getValue = typeof(Value).GetMethod("GetValue").MakeGenericMethod(new System.Type[] {type} );
-				fieldInfo.SetValue(script, getValue.Invoke(propertyInfoTreeItem.Value, null), null);
+				propertyInfo.SetValue(script, getValue.Invoke(propertyInfoTreeItem.Value, null), null);
 				Debug.Log ("Field [" + propertyInfoTreeItem.getId () + "] was set on MonoBehavior script [" + scriptId + "]");
 				return true;
 			}

@@ -210,7 +210,6 @@ namespace TorroNor
 			default:
 				bool doneWrite = false;
 				TextAsset[]  xmls = FacadeManager.kickStart.xmls;
-				ASCIIEncoding encoding = new ASCIIEncoding();
 				foreach (TextAsset xml in xmls)
 				{
 					if(xmlName == xml.name)
@@ -248,9 +247,9 @@ namespace TorroNor
 		{
 			string overlayType = overlay.getItem("overlayType").Value.String;
 			string overlayPath = overlay.getItem("path").Value.String;
-			TreeItem overlayItem = overlayPath.Length==0?FacadeManager.Instance:FacadeManager.Instance.getItem(overlayPath);
+			TreeItem targetItem = overlayPath.Length==0?FacadeManager.Instance:FacadeManager.Instance.getItem(overlayPath);
 
-			if(overlayItem == null)
+			if(targetItem == null)
 			{
 				Debug.LogError("Cannot find source path for overlay '"+overlayPath+"'");
 				return;
@@ -263,8 +262,8 @@ namespace TorroNor
 				{
 					if(!child.IdEquals("overlay"))
 					{
-						overlayItem.overlayItem(child);
-						Debug.Log("Item ["+child.getId ()+"] was used as override on ["+overlayItem.getId ()+"]");
+						targetItem.overlayItem(child);
+						Debug.Log("Item ["+child.getId ()+"] was used as override on ["+targetItem.getId ()+"]");
 					}
 				}
 			}
@@ -274,7 +273,7 @@ namespace TorroNor
 				{
 					if(!child.IdEquals("overlay"))
 						
-						overlayItem.addItem(child);
+						targetItem.addItem(child);
 				}
 			}
 			else if (overlayType == "merge")
@@ -282,7 +281,7 @@ namespace TorroNor
 				foreach (TreeItem child in newItem.items)
 				{
 					if(!child.IdEquals("overlay"))
-						overlayItem.addItem(child,true);
+						targetItem.addItem(child,true);
 				}
 			}
 		}
@@ -315,7 +314,7 @@ namespace TorroNor
 				return TreeItem.createTreeItem("blank");
 			}
 			TreeItem top = null;
-			bool unnamed = false;
+			bool isEmptyElement = false;
 			TreeItem parentItem = null;
 			TreeItem lastParent = null;
 			
@@ -339,7 +338,7 @@ namespace TorroNor
 					{
 						parentItem = lastParent.getItem(reader.Name,TreeItem.CreationMode.Create,false);
 					}
-					unnamed = !reader.IsStartElement() || reader.IsEmptyElement;
+					isEmptyElement = !reader.IsStartElement() || reader.IsEmptyElement;
 					while (reader.MoveToNextAttribute()) // Read the attributes.
 					{
 						switch(reader.Name)
@@ -381,7 +380,7 @@ namespace TorroNor
 						}
 					}
 					
-					if(unnamed)
+					if(isEmptyElement)
 					{
 						parentItem = parentItem.parent;
 						lastParent = parentItem==null?null:parentItem.parent;
