@@ -249,9 +249,9 @@ public class CameraMotion : MonoBehaviour, ICameraScript
 			// Upon completion, select the new camera AFTER everything else settles
 			if ( postTransitionCamera!=null ) {
 				// The camera manager is the scene item named CameraManager.
-				GameItem_CameraManager tempCam = ((TreeItem) FacadeManager.Instance).getItem( "facades.gameSceneFacade.objects.CameraManager").Value.GameItem as GameItem_CameraManager;
-				if ( tempCam != null ) {
-					tempCam.Select ( postTransitionCamera );
+				GameItem_CameraManager cameraManager = FacadeManager.Instance.getItem( "facades.gameSceneFacade.objects.CameraManager").Value.GameItem as GameItem_CameraManager;
+				if ( cameraManager != null ) {
+					cameraManager.Select ( postTransitionCamera );
 				}
 			}
 			

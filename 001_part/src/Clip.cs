@@ -66,6 +66,6 @@ public class Clip : TreeItem
 			return;
 		}
 		
-		((TreeItem)FacadeManager.Instance).dispatchEvent ( EventName );		
+		FacadeManager.Instance.dispatchEvent ( EventName );		
 	} 
 }

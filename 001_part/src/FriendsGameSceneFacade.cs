@@ -65,7 +65,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
     public override void init()
     {
         base.init();
-        totalGameTime = (float)getItem("totalGameTime").Value.Float;
+        totalGameTime = getItem("totalGameTime").Value.Float;
         IS_STANDALONE = getItem("isStandAlone").Value.Bool;
 
         
@@ -94,8 +94,8 @@ public class FriendsGameSceneFacade : GameSceneFacade
                 Debug.Log("++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++ setUpFriend");
                 Facades<AvatarFacade>.Instance.getNextFriendAvatar();
 
-                GameItem_Girl GirlCompare = eventTreeItem.getItem("girlCompare").Value.GameItem as GameItem_Girl;
-                GirlCompare.setUpCompareGirl();
+                GameItem_Girl compareGirl = eventTreeItem.getItem("girlCompare").Value.GameItem as GameItem_Girl;
+                compareGirl.setUpCompareGirl();
                 break;
 
             case "startGame":
@@ -147,9 +147,8 @@ public class FriendsGameSceneFacade : GameSceneFacade
                 }
                 else
                 {
-                    // Throws if the node holds something other than a GameItem, since the cast
-                    // result is used without a check.
-                    highlightObject((eventTreeItem.getItem("node").Value.GameItem as GameItem).gameObject);
+                    // Throws if the node names no GameItem, since the result is used without a check.
+                    highlightObject(eventTreeItem.getItem("node").Value.GameItem.gameObject);
                 }
                 break;
 
@@ -186,11 +185,11 @@ public class FriendsGameSceneFacade : GameSceneFacade
                 break;
 
             case "playAnimOnCurrentItem" :
-                TorroNor.TreeItem tmpCloseAnim = eventTreeItem.getItem("closeAnim");
+                TreeItem closeAnimItem = eventTreeItem.getItem("closeAnim");
                 currentItemAnimationName = eventTreeItem.getItem("anim").Value.String;
                 // The close animation is optional; an empty string means none is played once the
                 // item is cleared.
-                currentItemAnimationName_Close = (tmpCloseAnim == null)?string.Empty:tmpCloseAnim.Value.String;
+                currentItemAnimationName_Close = (closeAnimItem == null)?string.Empty:closeAnimItem.Value.String;
 
                 if (eventTreeItem.getItem("emit") != null && eventTreeItem.getItem("emit").Value.Bool)
                 {
@@ -256,8 +255,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
 
 
         // GetComponentsInChildren also returns the item's own emitter, so that one is set twice.
-        ParticleEmitter[] tmpParticles = currentItem.GetComponentsInChildren<ParticleEmitter>();
-        foreach(ParticleEmitter emitter in tmpParticles)
+        foreach(ParticleEmitter emitter in currentItem.GetComponentsInChildren<ParticleEmitter>())
         {
             emitter.emit = emit;
         }
@@ -360,8 +358,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
 
                                 dispatchEvent("Bedroom.click_item");
 
-                                string tmpString = "Bedroom.click_" + tagName;
-                                dispatchEvent(tmpString);
+                                dispatchEvent("Bedroom.click_" + tagName);
                             }
                         }
                         else
@@ -401,8 +398,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
 
                             dispatchEvent("Bedroom.click_item");
 
-                            string itemString = "Bedroom.click_" + tagName;
-                            dispatchEvent(itemString);
+                            dispatchEvent("Bedroom.click_" + tagName);
                         }
                         else if (tagName == "girl")
                         {
@@ -437,8 +433,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
 
                             dispatchEvent("FrontGarden.click_item");
 
-                            string itemString = "FrontGarden.click_" + tagName;
-                            dispatchEvent(itemString);
+                            dispatchEvent("FrontGarden.click_" + tagName);
 
                         }
                         else if (tagName == "girl")
@@ -826,7 +821,7 @@ public class FriendsGameSceneFacade : GameSceneFacade
 		
     }
 	
-	private void onWiothdrawFail()
+	private void onWithdrawFail()
 	{
 
     }

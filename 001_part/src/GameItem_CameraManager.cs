@@ -233,22 +233,22 @@ public class GameItem_CameraManager : GameItem, IEnumerable
 	private int FindCameraByHash ( int nameHash ) 
 	{
 		int index = 0;
-		foreach ( int name in cameraHashCodes ) {
-			if ( name == nameHash ) return index;
+		foreach ( int hash in cameraHashCodes ) {
+			if ( hash == nameHash ) return index;
 			
 			index++;
 		}
 		
 		// Logs for every miss, including lookups whose callers handle the -1 themselves.
 		Debug.LogError ( "COULD NOT FIND CAMERA" );
-		return -1;
+		return nullCamera;
 	}
 	
 	public Camera GetCamera ( string name )
 	{
-		int value = FindCamera ( name );
-		if ( value >= 0 ) {
-			return cameras[ value ];
+		int index = FindCamera ( name );
+		if ( index >= 0 ) {
+			return cameras[ index ];
 		}
 		
 		return null;

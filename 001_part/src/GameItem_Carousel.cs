@@ -307,8 +307,8 @@ public class GameItem_Carousel : GameItem
 		}
 	}
 	
-	Vector3 posFromPivot( float a ) {
-		float rad = a * Mathf.Deg2Rad;
+	Vector3 posFromPivot( float degrees ) {
+		float rad = degrees * Mathf.Deg2Rad;
 		Vector3 pivot = new Vector3( nodes[1].position.x, nodes[1].position.y, 0 );
 		// Elliptical path: fixed 1.6 width, depth set per reel. Example: angle 0 gives pivot + (0,
 		// 0, 2.5) for hair.

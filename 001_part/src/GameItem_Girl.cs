@@ -101,7 +101,7 @@ public class GameItem_Girl : GameItem {
 		avatarFacade = Facades<AvatarFacade>.Instance;
 		audioFacade = Facades<AudioFacade>.Instance;
 		
-		itemFX = FacadeManager.kickStart.createObject(((TreeItem)FacadeManager.Instance).getItem("prototypes.girlItemFX").Value.GameObject) as GameObject;
+		itemFX = FacadeManager.kickStart.createObject(FacadeManager.Instance.getItem("prototypes.girlItemFX").Value.GameObject) as GameObject;
 		itemFX.name = "HELLO";
 		
 		cameraManager = null;
@@ -167,7 +167,7 @@ public class GameItem_Girl : GameItem {
 	
 	private void Start(){	
 		if (gameSceneFacade.getGameItemReference("GlowParticles") != null){
-			glowParticles = ((TreeItem)gameSceneFacade.getGameItemReference("GlowParticles")).Value.GameItem;
+			glowParticles = gameSceneFacade.getGameItemReference("GlowParticles").Value.GameItem;
 			glowParticles.particleEmitter.emit = false;	
 		}
 		
@@ -225,8 +225,8 @@ public class GameItem_Girl : GameItem {
 			walkToNode(node.transform, eventTreeItem.getItem("finishedEvent") == null ? string.Empty : eventTreeItem.getItem("finishedEvent").Value.String);
 			break;
 		case "moveToNode":
-			GameItem movenode = eventTreeItem.getItem("node").Value.GameItem;
-			moveToNode(movenode.transform);
+			GameItem moveNode = eventTreeItem.getItem("node").Value.GameItem;
+			moveToNode(moveNode.transform);
 			break;
 		case "stopWalk":
 			state = "stop";
@@ -237,27 +237,27 @@ public class GameItem_Girl : GameItem {
 			if (!hasStartedGame){
 				hasStartedGame = true;
 			}
-			GameItem nodel = null;
+			GameItem startNode = null;
 			// Uses the bedroom node on the first entry or in bedroom mode. In other modes it
 			// returns to the locator of the last item walked to, and for a clothing slot it
 			// reopens girl selection.
 			if (gameSceneFacade.GameMode == "bedroom" || currentNodeName == string.Empty){
-				nodel = eventTreeItem.getItem("node").Value.GameItem;
+				startNode = eventTreeItem.getItem("node").Value.GameItem;
 				currentNodeName = string.Empty;
 				state = "idle";
 				animationName = "nina@bored";
 				gameSceneFacade.IsWalkingToItem = false;
 				Facades<CarouselFacade>.Instance.addFriendAvatarItems(avatar);
 			} else {
-				nodel = ((TreeItem)gameSceneFacade.getGameItemReference("PathLocator_" + currentNodeName)).Value.GameItem;
+				startNode = gameSceneFacade.getGameItemReference("PathLocator_" + currentNodeName).Value.GameItem;
 				if (currentNodeName == "Hair" || currentNodeName == "Top" || currentNodeName == "Bottom" || currentNodeName == "Shoes"){
 					treeItemReference.dispatchEvent("Bedroom.girlSelect");
 				} 
 			}
-			if (nodel != null){
-				moveToNode(nodel.transform);
+			if (startNode != null){
+				moveToNode(startNode.transform);
 			}
-			lookAt(((TreeItem)gameSceneFacade.getGameItemReference(bedroomCamName)).Value.GameItem);
+			lookAt(gameSceneFacade.getGameItemReference(bedroomCamName).Value.GameItem);
 			break;
 		case "setState":
 			state = eventTreeItem.getItem("state").Value.String;
@@ -332,12 +332,12 @@ public class GameItem_Girl : GameItem {
 			string endEvent = eventTreeItem.getItem("endEvent").Value.String;
 			// A path named "PathHolder_<from>-<to>" is used when one exists. Without one, the doll
 			// walks straight to the item's locator.
-			TreeItem _treeItem = gameSceneFacade.getGameItemReference("PathHolder_" + currentNodeName + "-" + itemName);
-			if (_treeItem == null){
-				GameItem_PathLocator locator = ((TreeItem)gameSceneFacade.getGameItemReference("PathLocator_" + itemName)).Value.GameItem as GameItem_PathLocator;
+			TreeItem _pathHolderItem = gameSceneFacade.getGameItemReference("PathHolder_" + currentNodeName + "-" + itemName);
+			if (_pathHolderItem == null){
+				GameItem_PathLocator locator = gameSceneFacade.getGameItemReference("PathLocator_" + itemName).Value.GameItem as GameItem_PathLocator;
 				walkToNode(locator.transform, endEvent);
 			} else {
-				PathHolder = _treeItem.Value.GameItem as GameItem_PathHolder;
+				PathHolder = _pathHolderItem.Value.GameItem as GameItem_PathHolder;
 				PathHolder.lastNodeEvent = endEvent;
 				startNodeWalking();
 				// When a path is used, the camera move takes the path's time in place of the
@@ -379,11 +379,11 @@ public class GameItem_Girl : GameItem {
 			gameSceneFacade.IsWalkingToItem = true;
 			animationName = DEFAULT_IDLE;
 			state = "idle";
-			Vector3 _pos2 = transform.position;
-			_pos2.z -= 4.5f;
-			_pos2.y += 2.5f;
-			GameItem_Locator _locator = ((TreeItem)gameSceneFacade.getGameItemReference("Locator_GirlCam")).Value.GameItem as GameItem_Locator;
-			_locator.transform.position = _pos2;
+			Vector3 _girlCamPos = transform.position;
+			_girlCamPos.z -= 4.5f;
+			_girlCamPos.y += 2.5f;
+			GameItem_Locator _locator = gameSceneFacade.getGameItemReference("Locator_GirlCam").Value.GameItem as GameItem_Locator;
+			_locator.transform.position = _girlCamPos;
 			_locator.transform.eulerAngles = new Vector3(11, 0, 0);
 			CameraManager.Teleport(bedroomCamName, _locator);
 			CameraManager.Select(bedroomCamName);
@@ -454,7 +454,7 @@ public class GameItem_Girl : GameItem {
 				}
 			}
 			gameSceneFacade.IsSelectingClothes = true;
-			GameItem_Locator _dressUpLocator = ((TreeItem)gameSceneFacade.getGameItemReference(dressUpMainLocator)).Value.GameItem as GameItem_Locator;
+			GameItem_Locator _dressUpLocator = gameSceneFacade.getGameItemReference(dressUpMainLocator).Value.GameItem as GameItem_Locator;
 			moveToNode(_dressUpLocator.transform);
 			animationName = "nina@bored";
 			// An unknown dressUpMode maps to slot 0 in bodyPartID, which marks Hair as selected.
@@ -520,24 +520,24 @@ public class GameItem_Girl : GameItem {
 			Debug.Log(" ////    takeAvatarPicture");
 			animationName = DEFAULT_IDLE;
 			Camera pictureCam = CameraManager.GetCamera("PictureCam");
-			Vector3 _pos3 = transform.position;
-			_pos3.z -= 4.5f;
-			_pos3.y += 2.8f;
-			pictureCam.transform.position = _pos3;
+			Vector3 _pictureCamPos = transform.position;
+			_pictureCamPos.z -= 4.5f;
+			_pictureCamPos.y += 2.8f;
+			pictureCam.transform.position = _pictureCamPos;
 			pictureCam.transform.eulerAngles = new Vector3(11, 0, 0);
-			lookAt(((TreeItem)gameSceneFacade.getGameItemReference("PictureCam")).Value.GameItem);
+			lookAt(gameSceneFacade.getGameItemReference("PictureCam").Value.GameItem);
 			
 			// The portrait is 130 by 225 pixels. ReadPixels copies from the active RenderTexture,
 			// so rt is made active after rendering and only released once the copy is done.
-			int Width = 130;
-			int Height = 225;
+			int width = 130;
+			int height = 225;
 			
-			RenderTexture rt = new RenderTexture(Width, Height,24);
+			RenderTexture rt = new RenderTexture(width, height,24);
 			pictureCam.targetTexture = rt;
-			Texture2D screenShot = new Texture2D(Width, Height, TextureFormat.RGB24, false);
+			Texture2D screenShot = new Texture2D(width, height, TextureFormat.RGB24, false);
 			pictureCam.Render();
 			RenderTexture.active = rt;
-			screenShot.ReadPixels(new Rect(0, 0, Width, Height), 0, 0);
+			screenShot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 			pictureCam.targetTexture = null;
 			RenderTexture.active = null;
 			Destroy(rt);
@@ -579,10 +579,10 @@ public class GameItem_Girl : GameItem {
 	/// <summary>
 	/// An id of -1 stops the glow. Ids 0-3 spawn a copy of itemFX above that slot, 3, 2, 1.5 and 0
 	/// units up for hair to shoes. A _glowTime of -1 leaves the timer unchanged. An id of 4 or more
-	/// is outside hairGlowYDiff and throws.
+	/// is outside glowYDiff and throws.
 	/// </summary>
 	public void glowBodyPart(int id, float _glowTime){
-		float[] hairGlowYDiff = new float[]{3.0f, 2.0f, 1.5f, 0.0f};
+		float[] glowYDiff = new float[]{3.0f, 2.0f, 1.5f, 0.0f};
 		
 		if (itemFX == null){
 			return;	
@@ -601,13 +601,13 @@ public class GameItem_Girl : GameItem {
 			glowTimer = _glowTime;
 		}
 		// A new particle copy is made on every call; stopping the glow destroys the copies.
-		GameObject newGlowfX = Instantiate(itemFX) as GameObject;
-		glowCopies.Add(newGlowfX);
-		newGlowfX.particleEmitter.emit = true;
+		GameObject newGlowFX = Instantiate(itemFX) as GameObject;
+		glowCopies.Add(newGlowFX);
+		newGlowFX.particleEmitter.emit = true;
 		Vector3 _pos = transform.position;
-		_pos.y += hairGlowYDiff[id];
+		_pos.y += glowYDiff[id];
 		_pos.z -= 0.5f;
-		newGlowfX.transform.position = _pos;
+		newGlowFX.transform.position = _pos;
 	}
 	
 	public void setUpCompareGirl(){
@@ -934,7 +934,7 @@ public class GameItem_Girl : GameItem {
 	private GameItem_Locator DressUpLocator{
 		get{
 			if (dressUpLocator == null){
-				dressUpLocator = ((TreeItem)gameSceneFacade.getGameItemReference(dressUpMainLocator)).Value.GameItem as GameItem_Locator;
+				dressUpLocator = gameSceneFacade.getGameItemReference(dressUpMainLocator).Value.GameItem as GameItem_Locator;
 			}
 			return dressUpLocator;
 		}
@@ -948,7 +948,7 @@ public class GameItem_Girl : GameItem {
 		get{
 			if (pathHolder == null){
 				if (gameSceneFacade.getGameItemReference("PathHolder") != null){
-					pathHolder = ((TreeItem)gameSceneFacade.getGameItemReference("PathHolder")).Value.GameItem as GameItem_PathHolder;
+					pathHolder = gameSceneFacade.getGameItemReference("PathHolder").Value.GameItem as GameItem_PathHolder;
 				}
 			}
 			return pathHolder;
@@ -961,7 +961,7 @@ public class GameItem_Girl : GameItem {
 	private GameItem_CameraManager CameraManager{
 		get{
 			if (cameraManager == null){
-				cameraManager = ((TreeItem)gameSceneFacade.getGameItemReference("CameraManager")).Value.GameItem as GameItem_CameraManager;
+				cameraManager = gameSceneFacade.getGameItemReference("CameraManager").Value.GameItem as GameItem_CameraManager;
 			}
 			return cameraManager;
 		}

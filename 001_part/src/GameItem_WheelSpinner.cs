@@ -30,7 +30,7 @@ public class GameItem_WheelSpinner : GameItem {
 	private float targetAngle;
 	private float timer;
 	
-	private string myText = "HELLO";
+	private string categoryText = "HELLO";
 	
 	public override void init( TreeItem treeItemReference ) 
 	{
@@ -43,7 +43,7 @@ public class GameItem_WheelSpinner : GameItem {
 	
 	private void Update() 
 	{
-		if ( doSpin == true ) 
+		if ( doSpin ) 
 		{
 			// deacelerate
 			float velDelta = velocity/friction * Time.deltaTime;
@@ -81,8 +81,7 @@ public class GameItem_WheelSpinner : GameItem {
 			}
 			
 			// register behaviour
-			float currentAngle2 = currentAngle;
-			float dividedByAngle = currentAngle2 / segmentAngle;
+			float dividedByAngle = currentAngle / segmentAngle;
 			// For example, 100 degrees / 45 gives category 2.
 			int currentCategory = Mathf.FloorToInt(dividedByAngle); // floor here
 			// normalize angle
@@ -93,7 +92,7 @@ public class GameItem_WheelSpinner : GameItem {
 				currentCategory -= 4;
 			}
 			
-			myText = " cat: " + categories[currentCategory];
+			categoryText = " cat: " + categories[currentCategory];
 		}
 	}
 	

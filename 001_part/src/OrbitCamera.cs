@@ -38,7 +38,7 @@ public class OrbitCamera : MonoBehaviour
 			Vector3 diff = target.position - camPos;
 			// Only rotates, never moves: the camera stays where it is and turns to face the
 			// target.
-			transform.rotation = Quaternion.LookRotation(new Vector3(diff.x,diff.y,diff.z));
+			transform.rotation = Quaternion.LookRotation(diff);
 		}
 		
 	}
