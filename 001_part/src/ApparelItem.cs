@@ -73,13 +73,13 @@ public class ApparelItem : TreeItem
 		string xmlAddress = this.location + bodyPartLocation[BodyPartID];
 
 		// BodyPartID indexes both arrays, so it must be 0 to 4 or this throws.
-		string xmlBodyPartLocation = bodyParts[BodyPartID];
+		string bodyPartName = bodyParts[BodyPartID];
 		
 		if(this.getItem("mesh") != null)
 		{
 			
 			// For hair with mesh "01" the path becomes prototypes.apparelItems.hairs.meshHair01.
-			this.meshLocation = xmlAddress + ".mesh"+xmlBodyPartLocation + this.getItem("mesh").Value.String;
+			this.meshLocation = xmlAddress + ".mesh"+bodyPartName + this.getItem("mesh").Value.String;
 
 			TreeItem meshTreeItem = FacadeManager.Instance.getItem(meshLocation);
 			
@@ -98,7 +98,7 @@ public class ApparelItem : TreeItem
 		{
 			
 			
-			this.materialLocation = xmlAddress +".mat" + xmlBodyPartLocation + this.getItem("material").Value.String;
+			this.materialLocation = xmlAddress +".mat" + bodyPartName + this.getItem("material").Value.String;
 			
 			if(FacadeManager.Instance.getItem(this.materialLocation) != null)
 			{
@@ -317,9 +317,9 @@ public class ApparelItem : TreeItem
 		this.BodyPartID							= int.Parse(rootNode["BodyPartID"].InnerText);
 		
 		// Exactly four comma-separated floats, r,g,b,a, are expected.
-		string[] color							= rootNode["Color"].InnerText.Split(',');
+		string[] colorParts						= rootNode["Color"].InnerText.Split(',');
 		
-		Color									= new Color( float.Parse(color[0], CultureInfo.InvariantCulture), float.Parse(color[1], CultureInfo.InvariantCulture),float.Parse(color[2], CultureInfo.InvariantCulture), float.Parse(color[3], CultureInfo.InvariantCulture));
+		Color									= new Color( float.Parse(colorParts[0], CultureInfo.InvariantCulture), float.Parse(colorParts[1], CultureInfo.InvariantCulture),float.Parse(colorParts[2], CultureInfo.InvariantCulture), float.Parse(colorParts[3], CultureInfo.InvariantCulture));
 		
 		this.IsNotInStandalone					= bool.Parse(rootNode["IsNotInStandalone"].InnerText);
 		this.IsLocked							= bool.Parse(rootNode["IsLocked"].InnerText);

@@ -168,9 +168,9 @@ public class AvatarItem : TreeItem
 			case 3:		Shoes = apparelItem.getCopy();			break;
 			case 4:
 			{
-				Material[] fmats = apparelItem.mesh.renderer.materials;
-				Face.mesh.renderer.materials = new Material[] { fmats[0], fmats[1], fmats[2] };
-				faceMaterials = new List<Material> { fmats[0], fmats[1], fmats[2] };
+				Material[] faceMats = apparelItem.mesh.renderer.materials;
+				Face.mesh.renderer.materials = new Material[] { faceMats[0], faceMats[1], faceMats[2] };
+				faceMaterials = new List<Material> { faceMats[0], faceMats[1], faceMats[2] };
 				break;
 			}
 			
@@ -268,8 +268,8 @@ public class AvatarItem : TreeItem
 			
 			string key = node["faceMaterials"+i].InnerText;
 			
-			TreeItem fmti = FacadeManager.Instance.getItem(location+"faces.mat"+key);
-			Material mat = new Material (fmti.Value.Material);
+			TreeItem faceMaterialItem = FacadeManager.Instance.getItem(location+"faces.mat"+key);
+			Material mat = new Material (faceMaterialItem.Value.Material);
 
 			
 			mat.shader = Shader.Find("Custom/FriendsShader");

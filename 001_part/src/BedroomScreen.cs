@@ -62,7 +62,7 @@ public class BedroomScreen : FriendsScreen
 		spinCCWGrp = createGroup("spinCCWGrp", right_OFFSCREEN, "DUG_empty");
 		
 		int btnBarW = 99;
-		int btnSpinCH = 99;
+		int btnBarH = 99;
 		
 		int barPadding = 10;
 		
@@ -72,13 +72,13 @@ public class BedroomScreen : FriendsScreen
 		int startY = 0;
 		
 		btnHair = addButton("btnHair", barGrp,
-			new Rect((Screen.width/2) - (btnBarW/2) - barPadding - btnBarW, Screen.height - btnSpinCH - 10, btnBarW, btnSpinCH),
+			new Rect((Screen.width/2) - (btnBarW/2) - barPadding - btnBarW, Screen.height - btnBarH - 10, btnBarW, btnBarH),
 			string.Empty, "DUG_btnHair");
 		btnEyes = addButton("btnEyes", barGrp,
-			new Rect((Screen.width/2) - (btnBarW/2), Screen.height - btnSpinCH - 10, btnBarW, btnSpinCH),
+			new Rect((Screen.width/2) - (btnBarW/2), Screen.height - btnBarH - 10, btnBarW, btnBarH),
 			string.Empty, "DUG_btnEyes");
 		btnSkin = addButton("btnSkin", barGrp,
-			new Rect((Screen.width/2) + (btnBarW/2) + barPadding, Screen.height - btnSpinCH - 10, btnBarW, btnSpinCH),
+			new Rect((Screen.width/2) + (btnBarW/2) + barPadding, Screen.height - btnBarH - 10, btnBarW, btnBarH),
 			string.Empty, "DUG_btnSkin");
 			
 		btnSpinCW = addButton("btnSpinCW", spinCWGrp,
@@ -261,8 +261,8 @@ public class BedroomScreen : FriendsScreen
 		Vector2 mPos = new Vector2(Input.mousePosition.x, Screen.height-Input.mousePosition.y);
 	
 		if (doShowSpin) {
-			isCWBtnOver = !(spinCWGrp.currentMovementState == ECompState.MOVING) && btnSpinCW.containingBox.Contains(mPos);
-			isCCWBtnOver = !(spinCCWGrp.currentMovementState == ECompState.MOVING) && btnSpinCCW.containingBox.Contains(mPos);
+			isCWBtnOver = spinCWGrp.currentMovementState != ECompState.MOVING && btnSpinCW.containingBox.Contains(mPos);
+			isCCWBtnOver = spinCCWGrp.currentMovementState != ECompState.MOVING && btnSpinCCW.containingBox.Contains(mPos);
 
 			setBackButon();
 

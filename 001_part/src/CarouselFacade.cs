@@ -56,7 +56,7 @@ public class CarouselFacade : TreeItem
 		eyePalette = (ColorPaletteFacade)getItem("eyePalette");
 		
 						
-		List<ApparelItem[]> appareItemsList = new List<ApparelItem[]>();
+		List<ApparelItem[]> apparelItemsList = new List<ApparelItem[]>();
 		
 		for(int i=0; i<parts.Length; ++i) {
 			
@@ -82,10 +82,10 @@ public class CarouselFacade : TreeItem
 				
 			}
 			
-			appareItemsList.Add(itemsList.ToArray());		
+			apparelItemsList.Add(itemsList.ToArray());		
 		}
 		
-		apparelItems = appareItemsList.ToArray();
+		apparelItems = apparelItemsList.ToArray();
 		
 		// Needs apparelItems filled first, since the timed reels are drawn from it.
 		resetTimedReels();
@@ -101,24 +101,24 @@ public class CarouselFacade : TreeItem
 	
 	public GameObject createGameObject(int reelID, int typeID)
 	{
-		ApparelItem[][] appareItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
+		ApparelItem[][] apparelItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
 		
 		Debug.Log(typeID);
 		// Wraps an index in either direction, e.g. -1 on a 12-item reel gives 11. An empty reel
 		// makes the modulo throw.
-		typeID 	%= appareItemsToUse[reelID].Length ;
-		if(typeID < 0) typeID = appareItemsToUse[reelID].Length + typeID;
+		typeID 	%= apparelItemsToUse[reelID].Length ;
+		if(typeID < 0) typeID = apparelItemsToUse[reelID].Length + typeID;
 		
-		Debug.Log("new type: " + typeID + " length: " + appareItemsToUse[reelID].Length);
+		Debug.Log("new type: " + typeID + " length: " + apparelItemsToUse[reelID].Length);
 		
-		appareItemsToUse[reelID][typeID].setSkinColor(defaultSkinColor);
+		apparelItemsToUse[reelID][typeID].setSkinColor(defaultSkinColor);
 		
-		return appareItemsToUse[reelID][typeID].createCopy();
+		return apparelItemsToUse[reelID][typeID].createCopy();
 	}
 	
 	public void resetTimedReels()
 	{
-		List<ApparelItem[]> appareItemsList = new List<ApparelItem[]>();
+		List<ApparelItem[]> apparelItemsList = new List<ApparelItem[]>();
 		
 		for(int i=0; i<parts.Length; ++i) {
 			
@@ -128,10 +128,10 @@ public class CarouselFacade : TreeItem
 			while(itemsToUse.Count > MAX_NUMBER_OF_ITEMS) {
 				itemsToUse.RemoveAt(UnityEngine.Random.Range(0, itemsToUse.Count));
 			}
-			appareItemsList.Add(itemsToUse.ToArray());	
+			apparelItemsList.Add(itemsToUse.ToArray());	
 		}
 		
-		timedGameItems = appareItemsList.ToArray();
+		timedGameItems = apparelItemsList.ToArray();
 	}
 	
 	/// <summary>
@@ -181,8 +181,8 @@ public class CarouselFacade : TreeItem
 	
 	public int numOfItemsInReel(int reelID)
 	{
-		ApparelItem[][] appareItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
-		return appareItemsToUse[reelID].Length;
+		ApparelItem[][] apparelItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
+		return apparelItemsToUse[reelID].Length;
 	}
 	
 	public int numOfOwnedItemsInReel(int reelID)
@@ -194,35 +194,35 @@ public class CarouselFacade : TreeItem
 	
 	public ApparelItem getApparelItem(int reelID, int typeId)
 	{
-		ApparelItem[][] appareItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
+		ApparelItem[][] apparelItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
 		// Wraps only forward; a negative typeId would give a negative index.
-		typeId %= appareItemsToUse[reelID].Length;
-		return appareItemsToUse[reelID][typeId];
+		typeId %= apparelItemsToUse[reelID].Length;
+		return apparelItemsToUse[reelID][typeId];
 	}
 	
 	public ApparelItem getRandomApparelItem(int reelID)
 	{
-		ApparelItem[][] appareItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
-		int typeId = UnityEngine.Random.Range(0, appareItemsToUse[reelID].Length);
-		return appareItemsToUse[reelID][typeId];
+		ApparelItem[][] apparelItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
+		int typeId = UnityEngine.Random.Range(0, apparelItemsToUse[reelID].Length);
+		return apparelItemsToUse[reelID][typeId];
 	}
 	
 	public int findPositionForItem(ApparelItem item)
 	{
-		ApparelItem[][] appareItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
+		ApparelItem[][] apparelItemsToUse = gameSceneFacade.GameMode == "freestyle" ? apparelItems : timedGameItems;
 		
 		// An item not in the reel falls back to position 0.
 		int newPos = 0;
-		for(int i=0; i<appareItemsToUse[currentReelID].Length; ++i) {
-			if(appareItemsToUse[currentReelID][i].IsEqual(item)) {
+		for(int i=0; i<apparelItemsToUse[currentReelID].Length; ++i) {
+			if(apparelItemsToUse[currentReelID][i].IsEqual(item)) {
 				newPos = i;
 				break;
 			}
 		}
-		appareItemsToUse[currentReelID][newPos].setClothingColor(item.Color);
+		apparelItemsToUse[currentReelID][newPos].setClothingColor(item.Color);
 		// Shifts 5 places back and wraps, e.g. a match at 2 on a 12-item reel gives 9.
 		newPos -= 5;
-		if(newPos < 0) newPos += appareItemsToUse[currentReelID].Length;
+		if(newPos < 0) newPos += apparelItemsToUse[currentReelID].Length;
 		
 		return newPos;
 	}

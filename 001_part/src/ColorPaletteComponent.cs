@@ -43,10 +43,10 @@ public class ColorPaletteComponent : ComponentGroup
 		
 		UnityEngine.Debug.Log(btnPressed.name);
 		
-		int INDX = int.Parse(btnPressed.name.Substring(12));
-		UnityEngine.Debug.Log("INDX: " + INDX);
-		if (currentButtonIndex != INDX-1) {
-			currentButtonIndex = INDX-1;
+		int buttonNumber = int.Parse(btnPressed.name.Substring(12));
+		UnityEngine.Debug.Log("INDX: " + buttonNumber);
+		if (currentButtonIndex != buttonNumber-1) {
+			currentButtonIndex = buttonNumber-1;
 			parentScreen.onButtonPress(btnPressed);
 		}
 	}
@@ -68,7 +68,7 @@ public class ColorPaletteComponent : ComponentGroup
 	public void updatePalette(ColorPaletteFacade palette)
 	{
 		for (int i=0; i<palette.numItems; i++) {
-			Color pCol = (Color)palette.getColor(i);
+			Color pCol = palette.getColor(i);
 			Texture2D storedTexture = new Texture2D(32, 32);
 			Color[] pix = storedTexture.GetPixels();
         	for (int j=0; j<pix.Length; j++) pix[j] = pCol;

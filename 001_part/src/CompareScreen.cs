@@ -18,13 +18,13 @@ public class CompareScreen : FriendsScreen
 	/// Star group's on-screen rect fills the whole screen, so the star button's own rect places it,
 	/// centred on centreX/centerY.
 	/// </summary>
-	private UnityEngine.Rect star_ONSCREEN = new UnityEngine.Rect(0f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect star_ONSCREEN = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
 	/// <summary>
 	/// Off-screen differs only by a 600px drop; it is a fixed value, so on displays taller than
 	/// about 600px the star may not fully leave the screen.
 	/// </summary>
-	private UnityEngine.Rect star_OFFSCREEN = new UnityEngine.Rect(0f, 600f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect star_OFFSCREEN = new UnityEngine.Rect(0f, 600f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
 	private string headerText = string.Empty;
 
@@ -44,16 +44,16 @@ public class CompareScreen : FriendsScreen
 		int starWidth = 145;
 		// Each text comes from the localisation tree, with the English literal used when the key
 		// is missing.
-		TorroNor.TreeItem item = TorroNor.FacadeManager.Instance.getItem("localisation.dressUp.compareHeading");
-		this.headerText = ((item != null) ? item.Value.String : "Dress like...");
-		TorroNor.TreeItem item2 = TorroNor.FacadeManager.Instance.getItem("localisation.dressUp.success");
-		this.successText = ((item2 != null) ? item2.Value.String : "Well Done!");
-		TorroNor.TreeItem item3 = TorroNor.FacadeManager.Instance.getItem("localisation.dressUp.fail");
-		this.failText = ((item3 != null) ? item3.Value.String : "Bad Luck");
-		this.btnHeader = base.addButton("btnHeader", this.scoreGrp, new UnityEngine.Rect((float)this.centreX - (float)headerWidth / 2f, 10f, (float)headerWidth, (float)headerHeight), this.headerText, "DUG_headerBar");
+		TorroNor.TreeItem headingItem = TorroNor.FacadeManager.Instance.getItem("localisation.dressUp.compareHeading");
+		this.headerText = ((headingItem != null) ? headingItem.Value.String : "Dress like...");
+		TorroNor.TreeItem successItem = TorroNor.FacadeManager.Instance.getItem("localisation.dressUp.success");
+		this.successText = ((successItem != null) ? successItem.Value.String : "Well Done!");
+		TorroNor.TreeItem failItem = TorroNor.FacadeManager.Instance.getItem("localisation.dressUp.fail");
+		this.failText = ((failItem != null) ? failItem.Value.String : "Bad Luck");
+		this.btnHeader = base.addButton("btnHeader", this.scoreGrp, new UnityEngine.Rect(this.centreX - headerWidth / 2f, 10f, headerWidth, headerHeight), this.headerText, "DUG_headerBar");
 		this.starGrp = base.createGroup("starGrp", this.star_OFFSCREEN, "DUG_empty");
 		// The "Stephanie" label is only a placeholder until setFriendName runs in showHud/reset.
-		this.btnStar = base.addButton("btnStar", this.starGrp, new UnityEngine.Rect((float)this.centreX - (float)starWidth / 2f, (float)this.centerY - (float)starHeight / 2f, (float)starWidth, (float)starHeight), "Stephanie", "DUG_star");
+		this.btnStar = base.addButton("btnStar", this.starGrp, new UnityEngine.Rect(this.centreX - starWidth / 2f, this.centerY - starHeight / 2f, starWidth, starHeight), "Stephanie", "DUG_star");
 		this.isStartMode = true;
 		this.doDisplaySubmit = true;
 		base.setSubmitButon();
@@ -120,7 +120,7 @@ public class CompareScreen : FriendsScreen
 		}
 		// Input.mousePosition has its origin at the bottom-left while GUI rects use the top-left,
 		// so Y is flipped; with height 768, a mouse at y=700 becomes 68.
-		UnityEngine.Vector2 mousePos = new UnityEngine.Vector2(UnityEngine.Input.mousePosition.x, (float)UnityEngine.Screen.height - UnityEngine.Input.mousePosition.y);
+		UnityEngine.Vector2 mousePos = new UnityEngine.Vector2(UnityEngine.Input.mousePosition.x, UnityEngine.Screen.height - UnityEngine.Input.mousePosition.y);
 		this.gameSceneFacade.IsOverHUD = ((this.doDisplayBack && this.btnBack.containingBox.Contains(mousePos)) || (this.doDisplaySubmit && this.btnSubmit.containingBox.Contains(mousePos)));
 		// The rollover sound plays only on the frame the pointer first enters Back or Submit, not
 		// on every frame it stays there.
@@ -149,12 +149,12 @@ public class CompareScreen : FriendsScreen
 	public override void onButtonPress(TorroNor.ButtonSuperclass btnPressed)
 	{
 		base.onButtonPress(btnPressed);
-		string name = btnPressed.name;
-		if (name != null)
+		string buttonName = btnPressed.name;
+		if (buttonName != null)
 		{
-			if (!(name == "btnBack"))
+			if (buttonName != "btnBack")
 			{
-				if (name == "btnSubmit")
+				if (buttonName == "btnSubmit")
 				{
 					UnityEngine.Debug.Log("Analytics - CompareScreen/Begin");
 					Playtomic.Log.CustomMetric("Begin", "CompareScreen");

@@ -73,29 +73,29 @@ public class DressUpScreen : FriendsScreen
 	/// Bar is 378x110, centred on X (half-width 189) and 10px above the bottom; off-screen adds
 	/// 200px down (minus 5), on 768 height Y=638 on and 833 off.
 	/// </summary>
-	private UnityEngine.Rect bar_ONSCREEN = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 189), (float)(UnityEngine.Screen.height - 110 - 10), 378f, 110f);
+	private UnityEngine.Rect bar_ONSCREEN = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - colBarWidth / 2, UnityEngine.Screen.height - colBarHeight - 10, colBarWidth, colBarHeight);
 
-	private UnityEngine.Rect bar_OFFSCREEN = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 189), (float)(UnityEngine.Screen.height - 110 - 10 - 5 + 200), 378f, 110f);
+	private UnityEngine.Rect bar_OFFSCREEN = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - colBarWidth / 2, UnityEngine.Screen.height - colBarHeight - 10 - 5 + 200, colBarWidth, colBarHeight);
 
-	private UnityEngine.Rect left_ONSCREEN = new UnityEngine.Rect(0f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect left_ONSCREEN = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
 	/// <summary>
 	/// Arrow and spin groups are full-screen rects that slide 200px sideways; the buttons inside
 	/// sit at the screen edges, so 200px is enough to hide a 140px button.
 	/// </summary>
-	private UnityEngine.Rect left_OFFSCREEN = new UnityEngine.Rect(-200f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect left_OFFSCREEN = new UnityEngine.Rect(-200f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
-	private UnityEngine.Rect right_ONSCREEN = new UnityEngine.Rect(0f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect right_ONSCREEN = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
-	private UnityEngine.Rect right_OFFSCREEN = new UnityEngine.Rect(200f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect right_OFFSCREEN = new UnityEngine.Rect(200f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
-	private UnityEngine.Rect spinCW_ONSCREEN = new UnityEngine.Rect(0f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect spinCW_ONSCREEN = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
-	private UnityEngine.Rect spinCW_OFFSCREEN = new UnityEngine.Rect(-200f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect spinCW_OFFSCREEN = new UnityEngine.Rect(-200f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
-	private UnityEngine.Rect spinCCW_ONSCREEN = new UnityEngine.Rect(0f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect spinCCW_ONSCREEN = new UnityEngine.Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
-	private UnityEngine.Rect spinCCW_OFFSCREEN = new UnityEngine.Rect(200f, 0f, (float)UnityEngine.Screen.width, (float)UnityEngine.Screen.height);
+	private UnityEngine.Rect spinCCW_OFFSCREEN = new UnityEngine.Rect(200f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
 	/// <summary>
 	/// Indexed by carouselFacade.currentReelID, so the reel IDs must stay within 0..3 in this
@@ -125,29 +125,29 @@ public class DressUpScreen : FriendsScreen
 		base.addComponentGroup(this.barGrp);
 		int buttonWidth = 140;
 		int buttonHeight = 140;
-		this.btnLeft = base.addButton("btnLeft", this.leftGrp, new UnityEngine.Rect(0f, (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), string.Empty, "DUG_btnMoveLeft");
-		this.btnLeftOver = base.addAnimation("btnLeftOver", new UnityEngine.Rect(0f, (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), "DUG_empty", 26);
+		this.btnLeft = base.addButton("btnLeft", this.leftGrp, new UnityEngine.Rect(0f, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), string.Empty, "DUG_btnMoveLeft");
+		this.btnLeftOver = base.addAnimation("btnLeftOver", new UnityEngine.Rect(0f, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), "DUG_empty", 26);
 		// The hover animation is 26 frames; its 700x840 sheet matches 140x140 frames in a 5x6
 		// grid.
 		this.btnLeftOver.addAnimation(TorroNor.EAnimationState.ANIMATING, new UnityEngine.Rect(0f, 0f, 700f, 840f), "DUG_btnMoveLeftOver", 26);
 		this.btnLeftOver.setVisiblity(false);
 		// The -10 +10 cancels out, so the right-hand buttons sit flush to the right edge.
-		this.btnRight = base.addButton("btnRight", this.rightGrp, new UnityEngine.Rect((float)(UnityEngine.Screen.width - buttonWidth - 10 + 10), (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), string.Empty, "DUG_btnMoveRight");
-		this.btnRightOver = base.addAnimation("btnRightOver", new UnityEngine.Rect((float)(UnityEngine.Screen.width - buttonWidth - 10 + 10), (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), "DUG_empty", 26);
+		this.btnRight = base.addButton("btnRight", this.rightGrp, new UnityEngine.Rect(UnityEngine.Screen.width - buttonWidth - 10 + 10, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), string.Empty, "DUG_btnMoveRight");
+		this.btnRightOver = base.addAnimation("btnRightOver", new UnityEngine.Rect(UnityEngine.Screen.width - buttonWidth - 10 + 10, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), "DUG_empty", 26);
 		this.btnRightOver.addAnimation(TorroNor.EAnimationState.ANIMATING, new UnityEngine.Rect(0f, 0f, 700f, 840f), "DUG_btnMoveRightOver", 26);
 		this.btnRightOver.setVisiblity(false);
-		this.btnSpinCW = base.addButton("btnSpinCW", this.spinCWGrp, new UnityEngine.Rect(0f, (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), string.Empty, "DUG_btnSpinCW");
-		this.btnSpinCCW = base.addButton("btnSpinCCW", this.spinCCWGrp, new UnityEngine.Rect((float)(UnityEngine.Screen.width - buttonWidth - 10 + 10), (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), string.Empty, "DUG_btnSpinCCW");
-		this.btnSpinCWOver = base.addAnimation("btnSpinCWOver", new UnityEngine.Rect(0f, (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), "DUG_empty", 26);
+		this.btnSpinCW = base.addButton("btnSpinCW", this.spinCWGrp, new UnityEngine.Rect(0f, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), string.Empty, "DUG_btnSpinCW");
+		this.btnSpinCCW = base.addButton("btnSpinCCW", this.spinCCWGrp, new UnityEngine.Rect(UnityEngine.Screen.width - buttonWidth - 10 + 10, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), string.Empty, "DUG_btnSpinCCW");
+		this.btnSpinCWOver = base.addAnimation("btnSpinCWOver", new UnityEngine.Rect(0f, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), "DUG_empty", 26);
 		this.btnSpinCWOver.addAnimation(TorroNor.EAnimationState.ANIMATING, new UnityEngine.Rect(0f, 0f, 700f, 840f), "DUG_btnSpinCWOver", 26);
 		this.btnSpinCWOver.setVisiblity(false);
-		this.btnSpinCCWOver = base.addAnimation("btnSpinCCWOver", new UnityEngine.Rect((float)(UnityEngine.Screen.width - buttonWidth - 10 + 10), (float)((UnityEngine.Screen.height - buttonHeight) / 2), (float)buttonWidth, (float)buttonHeight), "DUG_empty", 26);
+		this.btnSpinCCWOver = base.addAnimation("btnSpinCCWOver", new UnityEngine.Rect(UnityEngine.Screen.width - buttonWidth - 10 + 10, (UnityEngine.Screen.height - buttonHeight) / 2, buttonWidth, buttonHeight), "DUG_empty", 26);
 		this.btnSpinCCWOver.addAnimation(TorroNor.EAnimationState.ANIMATING, new UnityEngine.Rect(0f, 0f, 700f, 840f), "DUG_btnSpinCCWOver", 26);
 		this.btnSpinCCWOver.setVisiblity(false);
 		this.btnCollected = base.addButton("btnCollected", this.scoreGrp, new UnityEngine.Rect(10f, 10f, 127f, 133f), string.Empty, "DUG_itemCountHairs");
 		this.purchaseGrp = new NumberComponent();
 		this.purchaseGrp.init("purchaseGrp", this, this.action_ONSCREEN, FriendsScreen.SKIN_PATH, "DUG_empty");
-		this.purchaseGrp.area = new UnityEngine.Rect((float)(UnityEngine.Screen.width - 133 - 10), (float)(UnityEngine.Screen.height - 111 - 10), 133f, 111f);
+		this.purchaseGrp.area = new UnityEngine.Rect(UnityEngine.Screen.width - FriendsScreen.btnWidth - FriendsScreen.btnOffset, UnityEngine.Screen.height - FriendsScreen.btnHeight - FriendsScreen.btnOffset, FriendsScreen.btnWidth, FriendsScreen.btnHeight);
 		this.doDisplayPurchaseNumber = false;
 		base.addComponentGroup(this.purchaseGrp);
 		this.percentageGrp = new NumberComponent();
@@ -279,7 +279,7 @@ public class DressUpScreen : FriendsScreen
 		// Cleared each frame and set again only while an unowned, unlocked item is highlighted;
 		// onGUI reads it to show the price.
 		this.doDisplayPurchaseNumber = false;
-		UnityEngine.Vector2 mousePos = new UnityEngine.Vector2(UnityEngine.Input.mousePosition.x, (float)UnityEngine.Screen.height - UnityEngine.Input.mousePosition.y);
+		UnityEngine.Vector2 mousePos = new UnityEngine.Vector2(UnityEngine.Input.mousePosition.x, UnityEngine.Screen.height - UnityEngine.Input.mousePosition.y);
 		if (this.doShowArrows)
 		{
 			this.isLeftBtnOver = this.btnLeft.containingBox.Contains(mousePos);
@@ -393,13 +393,7 @@ public class DressUpScreen : FriendsScreen
 		if (btnPressed.name.StartsWith("colourChange"))
 		{
 			this.carouselFacade.currentColorID = this.barGrp.currentButtonIndex;
-			UnityEngine.Debug.Log(string.Concat(new object[]
-			{
-				"SCREEN SEES INDX: ",
-				this.barGrp.currentButtonIndex,
-				" for ",
-				btnPressed.name
-			}));
+			UnityEngine.Debug.Log("SCREEN SEES INDX: " + this.barGrp.currentButtonIndex + " for " + btnPressed.name);
 			if (this.isSkinMode)
 			{
 				base.dispatchEvent("DressUp.updateSkinColor");
@@ -413,21 +407,21 @@ public class DressUpScreen : FriendsScreen
 				base.dispatchEvent("DressUp.updateClothingColor");
 			}
 		}
-		string name = btnPressed.name;
-		if (name != null)
+		string buttonName = btnPressed.name;
+		if (buttonName != null)
 		{
-			if (!(name == "btnHint"))
+			if (buttonName != "btnHint")
 			{
-				if (!(name == "btnBack"))
+				if (buttonName != "btnBack")
 				{
-					if (!(name == "btnSubmit"))
+					if (buttonName != "btnSubmit")
 					{
-						if (name == "btnLeft")
+						if (buttonName == "btnLeft")
 						{
 							base.dispatchEvent("DressUp.btnLeft");
 							return;
 						}
-						if (!(name == "btnRight"))
+						if (buttonName != "btnRight")
 						{
 							return;
 						}

@@ -34,7 +34,7 @@ public class FriendsScreen : ScreenSuperclass
 
 	protected ButtonSuperclass btnSubmit;
     protected ButtonSuperclass btnBack;
-	protected ButtonSuperclass bd;
+	protected ButtonSuperclass btnScoreBadge;
 	protected ButtonSuperclass btnHint;
 	protected ButtonSuperclass btnKeypress;
 	protected ButtonSuperclass btnAudio;
@@ -123,7 +123,7 @@ public class FriendsScreen : ScreenSuperclass
 
 		doDisplayScore = true;
 		// Score badge is locked so it shows as a display rather than a clickable button.
-		bd 					= this.addButton("btnScore", scoreGrp, 		new Rect(Screen.width - btnOffset - 127	, 10, 					127, 134),	string.Empty, "DUG_score");				bd.isLocked = true;
+		btnScoreBadge 		= this.addButton("btnScore", scoreGrp, 		new Rect(Screen.width - btnOffset - 127	, 10, 					127, 134),	string.Empty, "DUG_score");				btnScoreBadge.isLocked = true;
 		btnTimerIcon 		= this.addButton("btnTimerIcon", timerIconGrp, 		timer_ONSCREEN,	string.Empty, "DUG_btnTimerIcon");
 		
 		btnBack 			= this.addButton("btnBack", actionGrp, 		new Rect(10, Screen.height - btnHeight - btnOffset, 					 	btnWidth, btnHeight),	string.Empty, "DUG_btnExit");
@@ -339,7 +339,7 @@ public class FriendsScreen : ScreenSuperclass
 		timerGrp.setVisiblity(doDisplayTimer);
 		timerIconGrp.setVisiblity(doDisplayTimer);
 		btnHint.setVisiblity(doDisplayHint);
-		bd.setVisiblity(doDisplayScore);
+		btnScoreBadge.setVisiblity(doDisplayScore);
 		moneyGrp.setVisiblity(doDisplayScore);
 		btnScoreEffect.setVisiblity(doShowScoreEffect);
 	}

@@ -25,11 +25,11 @@ public class FriendsScreenFacade : ScreenFacade
 				
 				string nextScreen = eventTreeItem.getItem("screen").Value.String;
 
-				TreeItem nCScreenData = this.getItem(nextScreen);
+				TreeItem nextScreenData = this.getItem(nextScreen);
 
-				if(nCScreenData != null)
+				if(nextScreenData != null)
 				{
-					if(nCScreenData.getItem("hideAll") == null || nCScreenData.getItem("hideAll").Value.Bool)
+					if(nextScreenData.getItem("hideAll") == null || nextScreenData.getItem("hideAll").Value.Bool)
 					{
 						hideAll();
 					}

@@ -115,7 +115,7 @@ public class MainScreen : FriendsScreen
 		// GUI y runs downward, so mouse y is flipped to match button boxes.
 		Vector2 mousePt = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 
-		gameSceneFacade.IsOverHUD = (this.doDisplayBack && btnBack.containingBox.Contains(mousePt) || this.doDisplaySubmit && btnSubmit.containingBox.Contains(mousePt)) ? true : false ;
+		gameSceneFacade.IsOverHUD = (this.doDisplayBack && btnBack.containingBox.Contains(mousePt) || this.doDisplaySubmit && btnSubmit.containingBox.Contains(mousePt));
 
 		// Rollover sound plays only on the frame the pointer enters a visible back or submit
 		// button.

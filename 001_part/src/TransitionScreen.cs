@@ -110,14 +110,14 @@ public class TransitionScreen : ScreenSuperclass
 		if(fadeAlpha == targetAlpha){ return;}
 		
 		
-		float newDir = (fadeAlpha > targetAlpha) ? -1 :1;
+		float direction = (fadeAlpha > targetAlpha) ? -1 :1;
 		// Uses frame time rather than elapsedTime; with fadeTime 1 and 60 frames a second, each
 		// frame moves alpha by about 0.017.
-		fadeAlpha += newDir*Time.deltaTime/fadeTime;
+		fadeAlpha += direction*Time.deltaTime/fadeTime;
 		
 		// The fade only ends after overshooting past 0 or 1, and the snap then pulls the value
 		// back inside the range.
-		if((fadeAlpha < 0 && newDir == -1) || (fadeAlpha > 1 && newDir == 1))
+		if((fadeAlpha < 0 && direction == -1) || (fadeAlpha > 1 && direction == 1))
 		{
 			targetAlphaReached();
 		}
