@@ -18,18 +18,18 @@ public static class GameSetup
 	public static readonly string[] Sounds = { "timer_tick", "failure", "success", "rollover_bedroom", "game_start",
 		"button_transition", "button_rollover", "cash", "rotate_piece", "attach_piece", "menu_music", "game_music" };
 
-	/// <summary>001_part/config, found above the program's folder, or above this source file when
+	/// <summary>game/config, found above the program's folder, or above this source file when
 	/// the program was built elsewhere.</summary>
 	public static string ConfigFolder
 	{
-		get { return Path.Combine(RepoRoot(AppContext.BaseDirectory) ?? RepoRoot(SourceFolder()), "001_part", "config"); }
+		get { return Path.Combine(RepoRoot(AppContext.BaseDirectory) ?? RepoRoot(SourceFolder()), "game", "config"); }
 	}
 
 	static string RepoRoot(string from)
 	{
 		for (DirectoryInfo dir = new DirectoryInfo(from); dir != null; dir = dir.Parent)
 		{
-			if (Directory.Exists(Path.Combine(dir.FullName, "001_part"))) return dir.FullName;
+			if (Directory.Exists(Path.Combine(dir.FullName, "game", "config"))) return dir.FullName;
 		}
 		return null;
 	}

@@ -1,4 +1,4 @@
-// Stand-in of the platform's account service that LegoAPI (001_part/src/LegoAPI.cs) talks to:
+// Stand-in of the platform's account service that LegoAPI (game/LegoAPI.cs) talks to:
 // sign-in state, saves by key and a currency balance, all in memory. Not a rebuild of that service.
 // Start it beside the game: dotnet run --project stubs/AccountService -- --port 8085 --signed-in --balance 100
 // (the port is the one of facades.legoAPI.serviceUrl; without --signed-in no one is signed in).
